@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+
+
+namespace Autodesk.GeometryUtilities.ConversionAPI
+{
+    /// <summary>
+    /// Two-way lookup between unit types and the schema strings written to output.
+    /// </summary>
+    internal static class UnitTypeSchemaMap
+    {
+        internal static string ToStringRepresentation(UnitType unitTypeEnum)
+        {
+            string unitTypeString = "NULL";
+            if (!unitTypeToschemaMap.TryGetValue(unitTypeEnum, out unitTypeString))
+            {
+                return unitTypeString;
+            }
+            return unitTypeToschemaMap[unitTypeEnum];
+        }
+
+        /// <summary>
+        /// Linear search by exact, case-sensitive match. If two units ever shared a string, the
+        /// first one met in enumeration would win. Unknown or null strings give Undefined.
+        /// </summary>
+        public static UnitType FromStringRepresentation(string unitTypeString)
+        {
+            foreach (var kvp in unitTypeToschemaMap)
+            {
+                if (kvp.Value == unitTypeString)
+                {
+                    return kvp.Key;
+                }
+            }
+            // Any input that matches no entry falls back to Undefined.
+            return UnitType.Undefined;
+        }
+
+        /// <summary>
+        /// Some units map to schema identifiers and others to their own names. An identifier in the
+        /// form "autodesk.unit.unit:…" is matched exactly, version part included, when reading
+        /// back.
+        /// </summary>
+        private static readonly Dictionary<UnitType, string> unitTypeToschemaMap = new Dictionary<UnitType, string>
+        {
+            { UnitType.Undefined, "NULL" },
+            { UnitType.YottaMeter, "YottaMeter" },
+            { UnitType.ZettaMeter, "ZettaMeter" },
+            { UnitType.ExaMeter, "ExaMeter" },
+            { UnitType.PetaMeter, "PetaMeter" },
+            { UnitType.TeraMeter, "TeraMeter" },
+            { UnitType.GigaMeter, "GigaMeter" },
+            { UnitType.MegaMeter, "MegaMeter" },
+            { UnitType.KiloMeter, "autodesk.unit.unit:kilometers-1.0.1" },
+            { UnitType.HectoMeter, "autodesk.unit.unit:hectometers-1.0.1" },
+            { UnitType.DecaMeter, "DecaMeter" },
+            { UnitType.Meter, "autodesk.unit.unit:meters-1.0.0" },
+            { UnitType.DeciMeter, "autodesk.unit.unit:decimeters-1.0.1" },
+            { UnitType.CentiMeter, "autodesk.unit.unit:centimeters-1.0.1" },
+            { UnitType.MilliMeter, "autodesk.unit.unit:millimeters-1.0.1" },
+            { UnitType.MicroMeter, "MicroMeter" },
+            { UnitType.NanoMeter, "autodesk.unit.unit:nanometers-1.0.0" },
+            { UnitType.PicoMeter, "PicoMeter" },
+            { UnitType.FemtoMeter, "FemtoMeter" },
+            { UnitType.AttoMeter, "AttoMeter" },
+            { UnitType.ZeptoMeter, "ZeptoMeter" },
+            { UnitType.YoctoMeter, "YoctoMeter" },
+            { UnitType.PrinterPoint, "PrinterPoint" },
+            { UnitType.PrinterPica, "PrinterPica" },
+            { UnitType.NauticalMile, "autodesk.unit.unit:nauticalMiles-1.0.0" },
+            { UnitType.Astronomical, "Astronomical" },
+            { UnitType.Lightyears, "Lightyears" },
+            { UnitType.Parsecs, "Parsecs" },
+            { UnitType.Inch, "autodesk.unit.unit:inches-1.0.1" },
+            { UnitType.Mil, "Mil" },
+            { UnitType.MicroInch, "autodesk.unit.unit:microinches-1.0.0" },
+            { UnitType.Foot, "autodesk.unit.unit:feet-1.0.1" },
+            { UnitType.Yard, "Yard" },
+            { UnitType.Mile, "autodesk.unit.unit:miles-1.0.1" },
+            { UnitType.Radian, "autodesk.unit.unit:radians-1.0.0" },
+            { UnitType.Degree, "autodesk.unit.unit:degrees-1.0.1" },
+            { UnitType.MilliGram, "autodesk.unit.unit:milligrams-1.0.1" },
+            { UnitType.Gram, "autodesk.unit.unit:grams-1.0.1" },
+            { UnitType.KiloGram, "autodesk.unit.unit:kilograms-1.0.0" },
+            { UnitType.Tonne, "autodesk.unit.unit:tonnes-1.0.1" },
+            { UnitType.Pound, "autodesk.unit.unit:poundsMass-1.0.1" },
+            { UnitType.Ounce, "autodesk.unit.unit:ouncesMass-1.0.0" },
+            { UnitType.Slug, "autodesk.unit.unit:slugs-1.0.0" },
+            { UnitType.Ton, "Ton" },
+            { UnitType.MilliSecond, "autodesk.unit.unit:milliseconds-1.0.1" },
+            { UnitType.Second, "autodesk.unit.unit:seconds-1.0.0" },
+            { UnitType.Minute, "autodesk.unit.unit:minutes-1.0.1" },
+            { UnitType.Hour, "autodesk.unit.unit:hours-1.0.1" },
+            { UnitType.Day, "Day" },
+            { UnitType.Week, "Week" },
+            { UnitType.Year, "Year" },
+        };
+    }
+}

@@ -1,0 +1,27 @@
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry;
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
+using Autodesk.Newtonsoft.Json.Linq;
+using DXTypes = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes;
+
+namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Design
+{
+    /// <summary>
+    /// List of curves stored as a typed array under PropertyName.
+    /// </summary>
+    internal class CurveArray : GeometryArray<Curve>
+    {
+        #region Constructors
+
+        public CurveArray() { }
+
+        public CurveArray(JToken jsonToken, string propName) : base(jsonToken, propName) { }
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// Key used for curve arrays in the change-set format.
+        /// </summary>
+        public static string PropertyName => DXTypes.Ids.Curve.FullArrayId;
+        #endregion
+    }
+}
