@@ -1,5 +1,5 @@
 using Autodesk.GeometryUtilities.ConversionAPI.Internal;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
 

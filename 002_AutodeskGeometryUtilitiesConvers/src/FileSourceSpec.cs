@@ -1,6 +1,6 @@
 using Autodesk.GeometryUtilities.ConversionAPI.Internal;
 using Autodesk.GeometryUtilities.PrimitivesAPI;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,7 +1,7 @@
 using Autodesk.GeometryUtilities.ConversionAPI.Internal;
 using Autodesk.GeometryUtilities.MeshAPI;
 using Autodesk.GeometryUtilities.PrimitivesAPI;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.IO;

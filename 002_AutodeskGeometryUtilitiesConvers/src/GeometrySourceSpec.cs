@@ -4,7 +4,7 @@ using Autodesk.GeometryUtilities.MeshAPI;
 using Autodesk.GeometryUtilities.PrimitivesAPI;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using IOBase = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components.Base;

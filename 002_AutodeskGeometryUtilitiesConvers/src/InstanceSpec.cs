@@ -1,6 +1,6 @@
 using Autodesk.GeometryUtilities.ConversionAPI.Exceptions;
 using Autodesk.GeometryUtilities.ConversionAPI.Internal;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 
 namespace Autodesk.GeometryUtilities.ConversionAPI

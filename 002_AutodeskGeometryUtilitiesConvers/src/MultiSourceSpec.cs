@@ -2,7 +2,7 @@ using Autodesk.GeometryUtilities.ConversionAPI.Exceptions;
 using Autodesk.GeometryUtilities.ConversionAPI.Internal;
 using Autodesk.GeometryUtilities.ConversionAPI.Properties;
 using Autodesk.GeometryUtilities.PrimitivesAPI;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryUtilities.ConversionAPI
 {

@@ -2,8 +2,8 @@ using Autodesk.GeometryUtilities.ConversionAPI.Exceptions;
 using Autodesk.GeometryUtilities.ConversionAPI.Internal;
 using Autodesk.GeometryUtilities.PrimitivesAPI;
 using IOMath = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math;
-using Autodesk.Newtonsoft.Json;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryUtilities.ConversionAPI
 {

@@ -1,4 +1,4 @@
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using Autodesk.NativeInterop;
 using Autodesk.NativeInterop.Options;
 using System;

@@ -75,7 +75,7 @@ namespace Autodesk.GeometryToolkit
         /// <remarks>The returned JSON includes all relevant configuration values. This method is typically
         /// used to persist or transmit the options as a JSON file for MESH API configuration.</remarks>
         /// <returns>A JObject containing the serialized representation of the current options.</returns>
-        public override Autodesk.Newtonsoft.Json.Linq.JObject ToJSON()
+        public override Newtonsoft.Json.Linq.JObject ToJSON()
         {
             var jObj = base.ToJSON();
             if (!String.IsNullOrWhiteSpace(OutputFolder))

@@ -1,5 +1,5 @@
 using Autodesk.NativeInterop;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.IO;
 

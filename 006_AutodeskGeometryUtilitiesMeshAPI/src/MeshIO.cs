@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using Autodesk.GeometryToolkit;
 using Autodesk.GeometryUtilities.PrimitivesAPI;
 using Autodesk.NativeInterop;
-using Autodesk.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace Autodesk.GeometryUtilities.MeshAPI
 {

@@ -5,8 +5,8 @@ using System.IO;
 using Autodesk.GeometryToolkit;
 using Autodesk.GeometryUtilities.MeshAPI;
 using Autodesk.NativeInterop;
-using Autodesk.Newtonsoft.Json;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryUtilities.BRepAPI
 {

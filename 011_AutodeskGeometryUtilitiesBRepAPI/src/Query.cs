@@ -2,7 +2,7 @@ namespace Autodesk.GeometryUtilities.BRepAPI;
 
 using Autodesk.GeometryToolkit;
 using Autodesk.NativeInterop;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using Autodesk.GeometryUtilities.MeshAPI;
 using Autodesk.GeometryUtilities.PrimitivesAPI;
 using System;

@@ -10,7 +10,7 @@ using Autodesk.GeometryUtilities.ConversionAPI.Exceptions;
 using Autodesk.GeometryUtilities.ConversionAPI.Resources;
 using Autodesk.GeometryUtilities.PrimitivesAPI;
 using Autodesk.NativeInterop;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;

@@ -1,4 +1,4 @@
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using Autodesk.GeometryUtilities.ConversionAPI.Exceptions;
 
 namespace Autodesk.GeometryUtilities.ConversionAPI.Properties

@@ -1,6 +1,6 @@
 using System;
 
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryUtilities.ConversionAPI.Properties
 {

@@ -1,4 +1,4 @@
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryUtilities.ConversionAPI.Properties
 {

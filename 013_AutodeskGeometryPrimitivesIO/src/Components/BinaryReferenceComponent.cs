@@ -1,5 +1,5 @@
-using Autodesk.Newtonsoft.Json;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Autodesk.GeometryPrimitives.Data;
 using Autodesk.GeometryPrimitives.IO.JSON;
 

@@ -1,7 +1,7 @@
 using Autodesk.GeometryPrimitives.IO.JSON;
 using Autodesk.GeometryPrimitives.IO.Math;
 using Autodesk.GeometryPrimitives.Data;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System;
 
 namespace Autodesk.GeometryPrimitives.IO.Components;

@@ -1,7 +1,7 @@
 using Autodesk.GeometryPrimitives.IO.Components;
 using Autodesk.GeometryPrimitives.IO.Geometry;
 using Autodesk.GeometryPrimitives.IO.JSON;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using DXDataType = Autodesk.GeometryPrimitives.Data.DX.BinaryGeometry;
 
 namespace Autodesk.GeometryPrimitives.IO.Design

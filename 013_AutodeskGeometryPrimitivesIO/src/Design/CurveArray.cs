@@ -1,6 +1,6 @@
 using Autodesk.GeometryPrimitives.IO.Geometry;
 using Autodesk.GeometryPrimitives.IO.JSON;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryPrimitives.IO.Design
 {

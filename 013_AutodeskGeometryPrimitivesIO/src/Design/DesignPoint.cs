@@ -1,5 +1,5 @@
 using System;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using Autodesk.GeometryPrimitives.Data;
 using Autodesk.GeometryPrimitives.IO.JSON;
 using Autodesk.GeometryPrimitives.IO.Geometry;

@@ -1,4 +1,4 @@
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using Autodesk.GeometryPrimitives.IO.Uncategorized;
 using Autodesk.GeometryPrimitives.Data;
 using Autodesk.GeometryPrimitives.IO.JSON;
@@ -27,7 +27,7 @@ namespace Autodesk.GeometryPrimitives.IO.Design
         /// </summary>
         /// <param name="version">A JSON version string.</param>
         /// <param name="jsonObj">A JSON object.</param>
-        public GeometryContainer(string version, Autodesk.Newtonsoft.Json.Linq.JObject jsonObj) { Parse(version, jsonObj); }
+        public GeometryContainer(string version, Newtonsoft.Json.Linq.JObject jsonObj) { Parse(version, jsonObj); }
 
         /// <summary>
         /// Convenience property accessor for data as internal type.

@@ -1,6 +1,6 @@
-using WJT = Autodesk.Newtonsoft.Json.Linq.JToken;
-using WJA = Autodesk.Newtonsoft.Json.Linq.JArray;
-using WJO = Autodesk.Newtonsoft.Json.Linq.JObject;
+using WJT = Newtonsoft.Json.Linq.JToken;
+using WJA = Newtonsoft.Json.Linq.JArray;
+using WJO = Newtonsoft.Json.Linq.JObject;
 using IJT = Autodesk.GeometryPrimitives.IO.JSON.IJsonTyped;
 using Ids = Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids;
 

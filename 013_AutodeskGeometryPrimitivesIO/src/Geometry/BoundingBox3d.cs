@@ -1,5 +1,5 @@
-using WJT = Autodesk.Newtonsoft.Json.Linq.JToken;
-using WJO = Autodesk.Newtonsoft.Json.Linq.JObject;
+using WJT = Newtonsoft.Json.Linq.JToken;
+using WJO = Newtonsoft.Json.Linq.JObject;
 using IJT = Autodesk.GeometryPrimitives.IO.JSON.IJsonTyped;
 using Ids = Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids;
 

@@ -1,7 +1,7 @@
 using System;
 using Autodesk.GeometryPrimitives.IO.Math;
 using Data = Autodesk.GeometryPrimitives.Data;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryPrimitives.IO.Geometry
 {

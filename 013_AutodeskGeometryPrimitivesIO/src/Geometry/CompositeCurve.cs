@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using Autodesk.GeometryPrimitives.IO.JSON;
 using Autodesk.GeometryPrimitives.IO.Design;
 

@@ -1,5 +1,5 @@
 using Autodesk.GeometryPrimitives.IO.JSON;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using DXDataType = Autodesk.GeometryPrimitives.Data.Plane;
 
 namespace Autodesk.GeometryPrimitives.IO.Geometry

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 using Autodesk.GeometryPrimitives.Data;
 using Autodesk.GeometryPrimitives.IO.Math;

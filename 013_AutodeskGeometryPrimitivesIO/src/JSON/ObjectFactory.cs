@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using Autodesk.GeometryPrimitives.Data;
 using Autodesk.GeometryPrimitives.IO.Components;
 using Autodesk.GeometryPrimitives.IO.Design;

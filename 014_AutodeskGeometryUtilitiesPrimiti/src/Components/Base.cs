@@ -1,6 +1,6 @@
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
-using Autodesk.Newtonsoft.Json;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using static Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.ObjectFactory;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components;

@@ -1,5 +1,5 @@
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components;
 

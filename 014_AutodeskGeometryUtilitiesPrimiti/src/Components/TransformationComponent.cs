@@ -1,6 +1,6 @@
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components;
 

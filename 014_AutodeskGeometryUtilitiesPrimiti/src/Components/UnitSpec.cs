@@ -1,5 +1,5 @@
-using Autodesk.Newtonsoft.Json;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
 using System;
 using System.Linq;

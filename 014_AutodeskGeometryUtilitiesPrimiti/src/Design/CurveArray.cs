@@ -1,6 +1,6 @@
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using DXTypes = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Design

@@ -1,5 +1,5 @@
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System;
 using static Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes;
 using static Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.Extensions;

@@ -1,7 +1,7 @@
 using System;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 using JSON = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
 using Dx = Autodesk.GeometryUtilities.PrimitivesAPI;

@@ -1,7 +1,7 @@
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 using DXEllipticalCylinder = Autodesk.GeometryUtilities.PrimitivesAPI.EllipticalCylinder;
 

@@ -1,6 +1,6 @@
 using System;
 
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;

@@ -1,4 +1,4 @@
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using GUPrimitiveAPI = Autodesk.GeometryUtilities.PrimitivesAPI;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry

@@ -1,7 +1,7 @@
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
 using DXTypes = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Design;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Autodesk.GeometryUtilities.ConversionAPI;
 using Autodesk.GeometryUtilities.ConversionAPI.Exceptions;
 using Autodesk.GeometryUtilities.ConversionAPI.Internal;
-using Autodesk.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace GeometryUtilities.ConversionAPI
 {
