@@ -1,0 +1,8 @@
+// The short examples of the libraries that no service calls: `dotnet run --project examples -- <name>`.
+switch (args.FirstOrDefault())
+{
+    default:
+        Console.WriteLine("usage: dotnet run --project examples -- <example>");
+        return 1;
+}
+return 0;
