@@ -1,6 +1,7 @@
 // The short examples of the libraries that no service calls: `dotnet run --project examples -- <name>`.
 switch (args.FirstOrDefault())
 {
+    case "parameters": Examples.ParametersExample.Run(); break;
     default:
         Console.WriteLine("usage: dotnet run --project examples -- <example>");
         return 1;

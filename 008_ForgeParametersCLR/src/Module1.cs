@@ -1,6 +1,8 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using std;
+using RawBuffer = ForgeParametersCLR.r.__l2.RawBuffer;
+using RawCell = ForgeParametersCLR.p.__l2.RawCell;
 
 internal unsafe partial class Module1
 {

@@ -19,7 +19,7 @@ V3_0_0 = 2,
 }
 
 public interface IHasTypeId {
-Type.Id TypeId { get; }
+Autodesk.Platform.Schema.Type.Id TypeId { get; }
 }
 
 public enum LegacyPrimitiveType : int {

@@ -992,6 +992,14 @@ namespace ForgeParametersCLR
                 }
                 throw new InvalidCastException();
             }
+
+            /// <summary>
+            /// The tag's value: the string, or the number in decimal.
+            /// </summary>
+            public override string ToString()
+            {
+                return tag.ToString();
+            }
         }
 
         public class PreRelease : IEnumerable<Tag>
@@ -1043,8 +1051,7 @@ namespace ForgeParametersCLR
                         separate = true;
                     }
                     // Tags are joined with "." with no leading separator, for example tags "alpha"
-                    // and 1 give "alpha.1", and no tags give "". Tag does not override ToString,
-                    // so each part is the struct's type name, not its value.
+                    // and 1 give "alpha.1", and no tags give "".
                     result += tag.ToString();
                 }
                 return result;
