@@ -1,9 +1,10 @@
-using ForgeParametersCLR;
-using ValueType = ForgeParametersCLR.ValueType;
-using Version = ForgeParametersCLR.Version;
-
 namespace Examples
 {
+    // Inside the namespace, so ForgeParametersCLR.OneOf wins over 010's global namespace OneOf.
+    using ForgeParametersCLR;
+    using ValueType = ForgeParametersCLR.ValueType;
+    using Version = ForgeParametersCLR.Version;
+
     /// <summary>
     /// Builds a version range with pre-release tags and a value type of each form, and prints them.
     /// </summary>

@@ -2,6 +2,7 @@
 switch (args.FirstOrDefault())
 {
     case "parameters": Examples.ParametersExample.Run(); break;
+    case "dataexchange": Examples.DataExchangeExample.Run(); break;
     default:
         Console.WriteLine("usage: dotnet run --project examples -- <example>");
         return 1;

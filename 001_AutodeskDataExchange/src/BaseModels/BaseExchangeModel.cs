@@ -1,7 +1,6 @@
 using Autodesk.DataExchange.Core.Events;
 using Autodesk.DataExchange.Core.Interface;
 using Autodesk.DataExchange.Core.Models;
-using Autodesk.DataExchange.Core.Models.MappingModel;
 using Autodesk.DataExchange.Interface;
 using Autodesk.DataExchange.Models;
 using Autodesk.DataExchange.UI.Helper;
@@ -604,7 +603,7 @@ namespace Autodesk.DataExchange.BaseModels
         public BaseReadWriteExchangeModel(IClient client) : base(client)
         {
             reader = new ExchangeReader(client);
-            writer = new ExchangeWriter(client);
+            writer = new ExchangeWriter(client) { RequestBuilder = GetExchangeRequest };
 
             // Creation started event bubbles
             writer.BeforeCreateExchange -= ExchangeCreationStartedEventHandler;

@@ -8,7 +8,6 @@ using Autodesk.DataExchange.Core.Events;
 using Autodesk.DataExchange.Core.Interface;
 using Autodesk.DataExchange.Interface;
 using Autodesk.DataExchange.Models;
-using Autodesk.DataExchange.Util;
 using ExchangeCore = Autodesk.DataExchange.Core;
 
 namespace Autodesk.DataExchange.BaseModels
@@ -142,7 +141,7 @@ namespace Autodesk.DataExchange.BaseModels
             // A default writer is built here. SetWriter can later replace it, but the handlers are
             // attached only to this instance, so a writer set afterwards does not forward creation
             // notices to this model's events.
-            writer = new ExchangeWriter(client);
+            writer = new ExchangeWriter(client) { RequestBuilder = GetExchangeRequest };
             // Removing each handler before adding it keeps it from being attached twice, so each
             // subscriber is notified only once per creation.
             writer.BeforeCreateExchange -= ExchangeCreationStarted;

@@ -4,8 +4,6 @@ using Autodesk.DataExchange.Core.Enums;
 using Autodesk.DataExchange.Core.Events;
 using Autodesk.DataExchange.Core.Interface;
 using Autodesk.DataExchange.Core.Models;
-using Autodesk.DataExchange.SchemaObjects;
-using Autodesk.DataExchange.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -149,10 +147,10 @@ namespace Autodesk.DataExchange.BaseModels
                 if (exchangeMetadataDescriptor.Metadata.Included != null && 
                     exchangeMetadataDescriptor.Metadata.Included.Any())
                 {
-                    // The lowest VersionNumber among the included entries is taken as the latest
-                    // version; entries whose VersionNumber is null are ignored by Min, and if
+                    // The highest VersionNumber among the included entries is taken as the latest
+                    // version; entries whose VersionNumber is null are ignored by Max, and if
                     // every entry is null the current version is kept.
-                    latestVersion = exchangeMetadataDescriptor.Metadata.Included?.Min((n) => n?.Attributes?.VersionNumber) ?? currentVersion;
+                    latestVersion = exchangeMetadataDescriptor.Metadata.Included?.Max((n) => n?.Attributes?.VersionNumber) ?? currentVersion;
                 }
                 
                 exchangeDetails = await GetExchangeDetailsForActiveFile(dataExchange, response, syncObject);
@@ -344,17 +342,12 @@ namespace Autodesk.DataExchange.BaseModels
                 foreach (var regionWiseGroupedExchange in regionWiseGroupedExchanges)
                 {
                     var exchanges = new List<Core.Models.DataExchange>();
-                    var exFolders = new List<string>();
-                    regionWiseGroupedExchange.ForEach(dataExchange => { exFolders.Add(dataExchange.FolderURN); });
-                    // Exchanges without a folder are dropped from this list.
-                    exFolders.RemoveAll(f => f == null);
-
                     var delectionFolderTask = new List<Task<List<DeletedFolders>>>();
                     foreach (var folderGroup in regionWiseGroupedExchange
                                  .GroupBy((n) => n.ProjectURN).Select((n) => n.ToList()))
                     {
-                        // call for delection api
-                        var result = _sDKOptions?.HostingProvider.CheckDeletedFoldersAsync(folderGroup.First().ProjectURN, folderGroup.Select((nn) => nn.FolderURN).ToList());
+                        // call for delection api; exchanges without a folder are left out of its list.
+                        var result = _sDKOptions?.HostingProvider.CheckDeletedFoldersAsync(folderGroup.First().ProjectURN, folderGroup.Select((nn) => nn.FolderURN).Where((f) => f != null).ToList());
                         delectionFolderTask.Add(result);
                     }
 

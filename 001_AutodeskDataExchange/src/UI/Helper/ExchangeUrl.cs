@@ -1,7 +1,6 @@
 using Autodesk.DataExchange.Core.Enums;
 using Autodesk.DataExchange.Core.Interface;
 using Autodesk.DataExchange.Core.Models;
-using Autodesk.DataExchange.Core.Models.MappingModel;
 using System;
 
 namespace Autodesk.DataExchange.UI.Helper
