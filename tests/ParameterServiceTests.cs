@@ -27,7 +27,7 @@ public class ParameterServiceTests
         service.Interrupt();
         Assert.True(service.Process.WaitForExit(10000));
         Assert.Equal(0, service.Process.ExitCode);
-        Assert.True(service.Reader.Wait(5000));
+        await service.Reader.WaitAsync(TimeSpan.FromSeconds(5));
         Assert.Contains("Parameter Service shutting down...", service.Output.ToString());
     }
 }

@@ -1,11 +1,13 @@
 using System.Collections;
-using ForgeParametersCLR;
 using Xunit;
 using Criteria = Autodesk.Platform.Schema.Version.Criteria;
 using ValueType = ForgeParametersCLR.ValueType;
 using Version = ForgeParametersCLR.Version;
 
 namespace Tests;
+
+// Inside the namespace, so ForgeParametersCLR.OneOf wins over 010's global namespace OneOf.
+using ForgeParametersCLR;
 
 public class ParametersTests
 {
