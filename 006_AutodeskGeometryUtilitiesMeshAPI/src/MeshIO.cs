@@ -114,13 +114,19 @@ namespace Autodesk.GeometryUtilities.MeshAPI
             }
 
             int total = meshesAndPaths.Count;
-            // The whole batch is written to the first pair's folder; only the file name is taken
-            // from each later path.
-            string outputFolder = Path.GetDirectoryName(meshesAndPaths[0].Item2);
-            for (int batchStart = 0; batchStart < total; batchStart += WriteBatchChunkSize)
+            int batchCount;
+            for (int batchStart = 0; batchStart < total; batchStart += batchCount)
             {
-                int batchEnd = Math.Min(batchStart + WriteBatchChunkSize, total);
-                int batchCount = batchEnd - batchStart;
+                // One toolkit call writes into one folder, so a chunk ends at the chunk size or
+                // at the first path in another folder than the chunk's first path.
+                string outputFolder = Path.GetDirectoryName(meshesAndPaths[batchStart].Item2);
+                int batchEnd = batchStart + 1;
+                while (batchEnd < Math.Min(batchStart + WriteBatchChunkSize, total) &&
+                       Path.GetDirectoryName(meshesAndPaths[batchEnd].Item2) == outputFolder)
+                {
+                    batchEnd++;
+                }
+                batchCount = batchEnd - batchStart;
                 var identifiers = new List<string>(batchCount);
                 var sources = new List<Source>(batchCount);
                 var inputBuffers = new Dictionary<string, byte[]>(batchCount, StringComparer.Ordinal);

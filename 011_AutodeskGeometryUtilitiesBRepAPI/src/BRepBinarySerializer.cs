@@ -261,14 +261,14 @@ namespace Autodesk.GeometryUtilities.BRepAPI
         }
 
         /// <summary>
-        /// Must mirror WriteCurve. A null curve writes only its type byte, and an unrecognised
-        /// curve type still writes its type byte and range.
+        /// Must mirror WriteCurve. A null curve and an unrecognised curve type write only their
+        /// type byte.
         /// </summary>
         private static long CalculateCurveSize(Curve? curve)
         {
             long size = 1; // CurveType enum
 
-            if (curve == null)
+            if (curve == null || GetCurveType(curve) == CurveType.Unknown)
             {
                 return size;
             }
@@ -316,7 +316,7 @@ namespace Autodesk.GeometryUtilities.BRepAPI
         {
             long size = 1; // SurfaceType enum
 
-            if (surface == null)
+            if (surface == null || GetSurfaceType(surface) == SurfaceType.Unknown)
             {
                 return size;
             }
@@ -551,14 +551,14 @@ namespace Autodesk.GeometryUtilities.BRepAPI
 
         private static void WriteCurve(byte[] bytes, ref int position, Curve? curve)
         {
-            if (curve == null)
+            // A null curve and a curve of none of the known types are both written as tag 0 alone,
+            // which the reader reads back as a null curve.
+            if (curve == null || GetCurveType(curve) == CurveType.Unknown)
             {
                 bytes[position++] = (byte)CurveType.Unknown;
                 return;
             }
 
-            // If a curve matches none of the known types, it gets tag 0 but still writes a range.
-            // That is unlike the null case, where tag 0 is followed by nothing.
             var type = GetCurveType(curve);
             bytes[position++] = (byte)type;
 
@@ -619,7 +619,8 @@ namespace Autodesk.GeometryUtilities.BRepAPI
 
         private static void WriteSurface(byte[] bytes, ref int position, Surface? surface)
         {
-            if (surface == null)
+            // As for curves, an unknown surface type is written as tag 0 alone.
+            if (surface == null || GetSurfaceType(surface) == SurfaceType.Unknown)
             {
                 bytes[position++] = (byte)SurfaceType.Unknown;
                 return;

@@ -24,5 +24,9 @@ public enum BRepSaveFormat
     /// <summary>
     /// 3D sat binary format.
     /// </summary>
-    SAB = 3
+    SAB = 3,
+    /// <summary>
+    /// Left to the writer, which writes the system modeller binary format.
+    /// </summary>
+    Auto = 4
 }

@@ -408,13 +408,12 @@ namespace Autodesk.GeometryUtilities.BRepAPI
             if (!Directory.Exists(options.OutputDirectory))
                 Directory.CreateDirectory(options.OutputDirectory);
 
-            // Auto and SAT produce text output; SMT, SMB and SAB produce binary, so here only Auto
-            // and SAT set IsText.
-            bool isSMT = options.Format == BRepSaveFormat.Auto ||
+            // SMT and SAT are the text formats; SMB, SAB and Auto are written as binary.
+            bool isSMT = options.Format == BRepSaveFormat.SMT ||
                          options.Format == BRepSaveFormat.SAT;
 
             // The extension is always appended to fileName, even if it already has one; "part.smt"
-            // with SMB becomes "part.smt.smb". Auto becomes ".smt".
+            // with SMB becomes "part.smt.smb". Auto becomes ".smb".
             switch (options.Format)
             {
                 case BRepSaveFormat.SMT: fileName += ".smt"; break;

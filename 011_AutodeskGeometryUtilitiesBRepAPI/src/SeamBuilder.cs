@@ -155,13 +155,14 @@ public static class SeamBuilder
         double R = minorR;
 
         Point3d greatCenter = center + Xdir * r;
-        Vector3d greatRadius = N * R;
+        Vector3d greatRadius = -Xdir * R;
         Circle cGreat = new Circle(
             greatCenter,
             Ydir,
             greatRadius);
 
-        // The meridian circle starts and ends on its top point, so one vertex closes it.
+        // The meridian circle starts and ends on its innermost point, where the inner equator
+        // starts too, so one vertex closes both circles and joins them.
         Vertex vGreat = body.AddVertex(greatCenter + greatRadius);
         Edge eGreat = body.AddEdge(cGreat, vGreat, vGreat, false);
 
@@ -173,8 +174,7 @@ public static class SeamBuilder
             N,
             smallRadius);
 
-        Vertex vB = body.AddVertex(center + smallRadius);
-        Edge eSmall = body.AddEdge(cSmall, vB, vB, false);
+        Edge eSmall = body.AddEdge(cSmall, vGreat, vGreat, false);
 
         // Each seam edge appears forward and reversed, which encloses the full periodic surface.
         Loop aloop1 = face.AddLoop();

@@ -29,6 +29,14 @@ public class TopologicalEntity : Geometry
     public Color EntityColor { get; set; }
 
     /// <summary>
+    /// Topological entities are distinct objects whatever their content, so they are equal only
+    /// to themselves; the collections find and reject entities by this.
+    /// </summary>
+    public override bool Equals(object obj) => ReferenceEquals(this, obj);
+
+    public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+
+    /// <summary>
     /// Checks that this topological entity is valid.
     /// Throws a ValidateGeometryException if the entity is determined to be invalid.
     /// </summary>

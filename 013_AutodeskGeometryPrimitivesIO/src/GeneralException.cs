@@ -1,6 +1,6 @@
 using System;
 
-namespace Autodesk.GeometryPrimitives.IO
+namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON
 {
     /// <summary>
     /// A general JSON exception and base type for more specific exception types.

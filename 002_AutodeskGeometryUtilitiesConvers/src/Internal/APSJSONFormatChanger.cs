@@ -14,7 +14,7 @@ internal class APSJSONFormatChanger : IDisposable
     public APSJSONFormatChanger()
     {
         _originalSpec = ObjectFactory.DefaultJSONFormatSpec;
-        ObjectFactory.DefaultJSONFormatSpec = ObjectFactory.JSONFormatSpecification.APS;
+        ObjectFactory.DefaultJSONFormatSpec = ObjectFactory.JSONFormatSpecification.APSJSON;
     }
 
     public void Dispose()

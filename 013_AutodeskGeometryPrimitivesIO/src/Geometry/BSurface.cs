@@ -1,14 +1,13 @@
 using System;
 using Newtonsoft.Json.Linq;
 
-namespace Autodesk.GeometryPrimitives.IO.Geometry
+namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 {
-    using Data;
+    using Data = Autodesk.GeometryUtilities.PrimitivesAPI;
     using JSON;
 
     /// <summary>
-    /// Reads and writes a B-spline surface in the flat format only; this class has no change-set
-    /// override.
+    /// Reads and writes a B-spline surface in the change-set and the flat format.
     /// </summary>
     public class BSurface : Surface
     {
@@ -35,6 +34,109 @@ namespace Autodesk.GeometryPrimitives.IO.Geometry
         public override TypeId TypeId
         {
             get { return DXTypes.Ids.BSurface; }
+        }
+
+        /// <summary>
+        /// Change-set layout, grouped by type id as in the B-spline curve: both ranges under the
+        /// ParamRange id, both degrees under Uint32, and knots, control points and weights as
+        /// arrays under the Float64 array id.
+        /// </summary>
+        internal override void ParseChangeSetJSON(string version, JToken jsonToken)
+        {
+            if (version == "1.0.0" || version == "2.0.0")
+            {
+                try
+                {
+                    var (rangeVersion, rangeToken) = ((JObject)jsonToken).LookupTypedProperty(DXTypes.Ids.ParamRange);
+                    var uRange = new ParamRange(rangeVersion, rangeToken["uRange"]);
+                    var vRange = new ParamRange(rangeVersion, rangeToken["vRange"]);
+
+                    Data = new()
+                    {
+                        URange = uRange.Data,
+                        VRange = vRange.Data,
+                        UDegree = (int)jsonToken[DXTypes.Ids.Uint32.FullId]["uDegree"],
+                        VDegree = (int)jsonToken[DXTypes.Ids.Uint32.FullId]["vDegree"],
+                    };
+
+                    foreach (var k in jsonToken.FromArrayObject("uKnots", DXTypes.Ids.Float64))
+                    {
+                        Data.UKnots.Add((double)k);
+                    }
+
+                    foreach (var k in jsonToken.FromArrayObject("vKnots", DXTypes.Ids.Float64))
+                    {
+                        Data.VKnots.Add((double)k);
+                    }
+
+                    JArray jArray = jsonToken.FromArrayObject("controlPoints", DXTypes.Ids.Float64);
+                    for (int i = 0; i < jArray.Count - 2; i += 3)
+                    {
+                        Data.ControlPoints.Add(new((double)jArray[i], (double)jArray[i + 1], (double)jArray[i + 2]));
+                    }
+
+                    if (jsonToken[DXTypes.Ids.Float64.FullArrayId] is JObject arrays && arrays.ContainsKey("weights"))
+                    {
+                        foreach (var w in jsonToken.FromArrayObject("weights", DXTypes.Ids.Float64))
+                        {
+                            Data.Weights.Add((double)w);
+                        }
+                    }
+
+                    Data.UserURange = !Data.IsDefaultURange;
+                    Data.UserVRange = !Data.IsDefaultVRange;
+                }
+                catch (Exception e)
+                {
+                    throw new JSONParseException("Error parsing B-spline surface JSON.", e);
+                }
+            }
+            else
+            {
+                throw new JSONVersionException("Unknown version parsing \"" + GetType().Name + "\" JSON.");
+            }
+        }
+
+        internal override JObject ToChangeSetJSON(bool includeTypeId = false)
+        {
+            if (Data == null)
+            {
+                throw new JSONSerializeException("Null data object on serialization.");
+            }
+
+            JArray cpsArray = new();
+            foreach (var cp in Data.ControlPoints)
+            {
+                cpsArray.Add(cp.X);
+                cpsArray.Add(cp.Y);
+                cpsArray.Add(cp.Z);
+            }
+
+            var arrays = new JObject()
+            {
+                ["uKnots"] = new JArray(Data.UKnots).ToHFDMArray(),
+                ["vKnots"] = new JArray(Data.VKnots).ToHFDMArray(),
+                ["controlPoints"] = cpsArray.ToHFDMArray()
+            };
+            if (Data.Weights.Count > 0)
+            {
+                arrays["weights"] = new JArray(Data.Weights).ToHFDMArray();
+            }
+
+            return new JObject()
+            {
+                [DXTypes.Ids.ParamRange.FullId] = new JObject()
+                {
+                    ["uRange"] = new ParamRange() { Data = Data.URange }.ToChangeSetJSON(false),
+                    ["vRange"] = new ParamRange() { Data = Data.VRange }.ToChangeSetJSON(false)
+                },
+                [DXTypes.Ids.Uint32.FullId] = new JObject()
+                {
+                    ["uDegree"] = Data.UDegree,
+                    ["vDegree"] = Data.VDegree
+                },
+                [DXTypes.Ids.Float64.FullArrayId] = arrays
+            }.ConditionallyType(TypeId, includeTypeId);
         }
 
         /// <summary>

@@ -1,17 +1,17 @@
 using WJT = Newtonsoft.Json.Linq.JToken;
 using WJO = Newtonsoft.Json.Linq.JObject;
-using IJT = Autodesk.GeometryPrimitives.IO.JSON.IJsonTyped;
-using Ids = Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids;
+using Ids = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids;
 
-using Extensions = Autodesk.GeometryPrimitives.IO.JSON.Extensions;
-using JSONParseException = Autodesk.GeometryPrimitives.IO.JSON.JSONParseException;
-using JSONSerializeException = Autodesk.GeometryPrimitives.IO.JSON.JSONSerializeException;
-using JSONVersionException = Autodesk.GeometryPrimitives.IO.JSON.JSONVersionException;
+using Extensions = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.Extensions;
+using static Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.Extensions;
+using JSONParseException = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.JSONParseException;
+using JSONSerializeException = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.JSONSerializeException;
+using JSONVersionException = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.JSONVersionException;
 
-using Data = Autodesk.GeometryPrimitives.Data;
-using TypeId = Autodesk.GeometryPrimitives.IO.JSON.TypeId;
+using Data = Autodesk.GeometryUtilities.PrimitivesAPI;
+using TypeId = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.TypeId;
 
-namespace Autodesk.GeometryPrimitives.IO.Geometry
+namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 {
     /// <summary>
     /// Axis-aligned 3D box with min and max corners, readable and writable as ChangeSet or APS

@@ -1,9 +1,9 @@
 using System;
-using Autodesk.GeometryPrimitives.IO.Math;
-using Data = Autodesk.GeometryPrimitives.Data;
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math;
+using Data = Autodesk.GeometryUtilities.PrimitivesAPI;
 using Newtonsoft.Json.Linq;
 
-namespace Autodesk.GeometryPrimitives.IO.Geometry
+namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 {
     using Data;
     using JSON;

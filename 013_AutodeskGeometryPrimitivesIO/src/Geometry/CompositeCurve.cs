@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using Autodesk.GeometryPrimitives.IO.JSON;
-using Autodesk.GeometryPrimitives.IO.Design;
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Design;
 
-namespace Autodesk.GeometryPrimitives.IO.Geometry
+namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 {
-    using Data;
+    using Data = Autodesk.GeometryUtilities.PrimitivesAPI;
     using JSON;
 
     /// <summary>

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 
 using Newtonsoft.Json.Linq;
 
-using Autodesk.GeometryPrimitives.Data;
-using Autodesk.GeometryPrimitives.IO.Math;
+using Autodesk.GeometryUtilities.PrimitivesAPI;
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math;
 
-namespace Autodesk.GeometryPrimitives.IO.JSON
+namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON
 {
     /// <summary>
     /// Extension methods for the JSON serialization

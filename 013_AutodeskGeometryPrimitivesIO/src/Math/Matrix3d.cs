@@ -2,12 +2,15 @@ using System;
 
 using Newtonsoft.Json.Linq;
 
-using Autodesk.GeometryPrimitives.Data;
-using Autodesk.GeometryPrimitives.IO.Components;
-using Autodesk.GeometryPrimitives.IO.JSON;
+using Autodesk.GeometryUtilities.PrimitivesAPI;
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components;
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
 
-namespace Autodesk.GeometryPrimitives.IO.Math
+namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math
 {
+    // Declared here to win over the core type of this name in the enclosing namespace.
+    using Base = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components.Base;
+
     /// <summary>
     /// Converts a 4×4 matrix held in Data to and from a flat list of 16 doubles in row-major order.
     /// </summary>
@@ -17,12 +20,12 @@ namespace Autodesk.GeometryPrimitives.IO.Math
         public Matrix3d(string json) => Parse(json);
         public Matrix3d(string version, JToken jsonToken) => Parse(version, jsonToken);
 
-        public new Autodesk.GeometryPrimitives.Data.Matrix3d Data
+        public new Autodesk.GeometryUtilities.PrimitivesAPI.Matrix3d Data
         {
-            get => (Autodesk.GeometryPrimitives.Data.Matrix3d)base.Data;
+            get => (Autodesk.GeometryUtilities.PrimitivesAPI.Matrix3d)base.Data;
             set => base.Data = value;
         }
-        public override TypeId TypeId => Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Matrix3d;
+        public override TypeId TypeId => Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Matrix3d;
 
         #region Parse Methods
         /// <summary>
@@ -37,8 +40,8 @@ namespace Autodesk.GeometryPrimitives.IO.Math
                 {
                     // Data is replaced before reading elements, so a failure part way leaves a
                     // partly filled matrix in place.
-                    Data = new Autodesk.GeometryPrimitives.Data.Matrix3d();
-                    JArray elements = jsonToken.FromArrayObject("elements", Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Float64);
+                    Data = new Autodesk.GeometryUtilities.PrimitivesAPI.Matrix3d();
+                    JArray elements = jsonToken.FromArrayObject("elements", Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Float64);
                     // Element i goes to row i / 4, column i % 4; for example element 6 lands at
                     // row 1, column 2. The count is not checked, so fewer than 16 leaves later
                     // cells at their defaults, and more than 16 indexes past row 3.
@@ -58,7 +61,7 @@ namespace Autodesk.GeometryPrimitives.IO.Math
         {
             try
             {
-                Data = new Autodesk.GeometryPrimitives.Data.Matrix3d();
+                Data = new Autodesk.GeometryUtilities.PrimitivesAPI.Matrix3d();
                 JArray elements = (JArray)jsonToken["elements"];
                 for (int i = 0; i < elements.Count; i++)
                     Data[i / 4, i % 4] = (double)elements[i];
@@ -74,7 +77,7 @@ namespace Autodesk.GeometryPrimitives.IO.Math
         /// </summary>
         internal override JObject ToChangeSetJSON(bool includeTypeId = false) => Data is null
             ? throw new JSONSerializeException("Null data object on serialization.")
-            : MatrixToJArray().ToArrayObject("elements", Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Float64).ConditionallyType(TypeId, includeTypeId);
+            : MatrixToJArray().ToArrayObject("elements", Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Float64).ConditionallyType(TypeId, includeTypeId);
 
         internal override JObject ToAPSJSON(bool includeTypeId = false) => Data is null
             ? throw new JSONSerializeException("Null data object on serialization.")

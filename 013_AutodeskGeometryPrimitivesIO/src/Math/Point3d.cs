@@ -2,12 +2,15 @@ using System;
 
 using Newtonsoft.Json.Linq;
 
-using Autodesk.GeometryPrimitives.Data;
-using Autodesk.GeometryPrimitives.IO.Components;
-using Autodesk.GeometryPrimitives.IO.JSON;
+using Autodesk.GeometryUtilities.PrimitivesAPI;
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components;
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
 
-namespace Autodesk.GeometryPrimitives.IO.Math
+namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math
 {
+    // Declared here to win over the core type of this name in the enclosing namespace.
+    using Base = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components.Base;
+
     /// <summary>
     /// Converts a point held in Data to and from JSON with x, y and z as doubles.
     /// </summary>
@@ -17,12 +20,12 @@ namespace Autodesk.GeometryPrimitives.IO.Math
         public Point3d(string json) => Parse(json);
         public Point3d(string version, JToken jsonToken) => Parse(version, jsonToken);
 
-        public new Autodesk.GeometryPrimitives.Data.Point3d Data
+        public new Autodesk.GeometryUtilities.PrimitivesAPI.Point3d Data
         {
-            get => (Autodesk.GeometryPrimitives.Data.Point3d)base.Data;
+            get => (Autodesk.GeometryUtilities.PrimitivesAPI.Point3d)base.Data;
             set => base.Data = value;
         }
-        public override TypeId TypeId => Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Point3d;
+        public override TypeId TypeId => Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Point3d;
 
         #region Parse Methods
         /// <summary>
@@ -38,11 +41,11 @@ namespace Autodesk.GeometryPrimitives.IO.Math
                 {
                     // A missing coordinate key yields a null token, and the double cast then
                     // throws, so every field must be present.
-                    Data = new Autodesk.GeometryPrimitives.Data.Point3d()
+                    Data = new Autodesk.GeometryUtilities.PrimitivesAPI.Point3d()
                     {
-                        X = (double)jsonToken[Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Float64.FullId]["x"],
-                        Y = (double)jsonToken[Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Float64.FullId]["y"],
-                        Z = (double)jsonToken[Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Float64.FullId]["z"]
+                        X = (double)jsonToken[Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Float64.FullId]["x"],
+                        Y = (double)jsonToken[Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Float64.FullId]["y"],
+                        Z = (double)jsonToken[Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Float64.FullId]["z"]
                     };
                 }
                 catch (Exception ex) { throw new JSONParseException("Error parsing point3d JSON.", ex); }
@@ -57,7 +60,7 @@ namespace Autodesk.GeometryPrimitives.IO.Math
         {
             try
             {
-                Data = new Autodesk.GeometryPrimitives.Data.Point3d()
+                Data = new Autodesk.GeometryUtilities.PrimitivesAPI.Point3d()
                 {
                     X = (double)jsonToken["x"],
                     Y = (double)jsonToken["y"],
@@ -77,7 +80,7 @@ namespace Autodesk.GeometryPrimitives.IO.Math
             ? throw new JSONSerializeException("Null data object on serialization.")
             : new JObject()
             {
-                [Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Float64.FullId] = new JObject()
+                [Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Float64.FullId] = new JObject()
                 {
                     ["x"] = Data.X,
                     ["y"] = Data.Y,

@@ -2,12 +2,15 @@ using System;
 
 using Newtonsoft.Json.Linq;
 
-using Autodesk.GeometryPrimitives.Data;
-using Autodesk.GeometryPrimitives.IO.Components;
-using Autodesk.GeometryPrimitives.IO.JSON;
+using Autodesk.GeometryUtilities.PrimitivesAPI;
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components;
+using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
 
-namespace Autodesk.GeometryPrimitives.IO.Math
+namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math
 {
+    // Declared here to win over the core type of this name in the enclosing namespace.
+    using Base = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components.Base;
+
     /// <summary>
     /// Converts a vector held in Data to and from JSON, using the same layout as Point3d but a
     /// different type id.
@@ -18,12 +21,12 @@ namespace Autodesk.GeometryPrimitives.IO.Math
         public Vector3d(string json) => Parse(json);
         public Vector3d(string version, JToken jsonToken) => Parse(version, jsonToken);
 
-        public new Autodesk.GeometryPrimitives.Data.Vector3d Data
+        public new Autodesk.GeometryUtilities.PrimitivesAPI.Vector3d Data
         {
-            get => (Autodesk.GeometryPrimitives.Data.Vector3d)base.Data;
+            get => (Autodesk.GeometryUtilities.PrimitivesAPI.Vector3d)base.Data;
             set => base.Data = value;
         }
-        public override TypeId TypeId => Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Vector3d;
+        public override TypeId TypeId => Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Vector3d;
 
         #region Parse Methods
         /// <summary>
@@ -36,11 +39,11 @@ namespace Autodesk.GeometryPrimitives.IO.Math
             {
                 try
                 {
-                    Data = new Autodesk.GeometryPrimitives.Data.Vector3d()
+                    Data = new Autodesk.GeometryUtilities.PrimitivesAPI.Vector3d()
                     {
-                        X = (double)jsonToken[Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Float64.FullId]["x"],
-                        Y = (double)jsonToken[Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Float64.FullId]["y"],
-                        Z = (double)jsonToken[Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Float64.FullId]["z"]
+                        X = (double)jsonToken[Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Float64.FullId]["x"],
+                        Y = (double)jsonToken[Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Float64.FullId]["y"],
+                        Z = (double)jsonToken[Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Float64.FullId]["z"]
                     };
                 }
                 catch (Exception ex) { throw new JSONParseException("Error parsing vector3d JSON.", ex); }
@@ -56,7 +59,7 @@ namespace Autodesk.GeometryPrimitives.IO.Math
         {
             try
             {
-                Data = new Autodesk.GeometryPrimitives.Data.Vector3d()
+                Data = new Autodesk.GeometryUtilities.PrimitivesAPI.Vector3d()
                 {
                     X = (double)jsonToken["x"],
                     Y = (double)jsonToken["y"],
@@ -76,7 +79,7 @@ namespace Autodesk.GeometryPrimitives.IO.Math
             ? throw new JSONSerializeException("Null data object on serialization.")
             : new JObject()
             {
-                [Autodesk.GeometryPrimitives.IO.JSON.DXTypes.Ids.Float64.FullId] = new JObject()
+                [Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids.Float64.FullId] = new JObject()
                 {
                     ["x"] = Data.X,
                     ["y"] = Data.Y,

@@ -16,6 +16,12 @@ public abstract class Base
     /// </summary>
     public abstract TypeId TypeId { get; }
 
+    /// <summary>
+    /// The change-set versions every reader accepts.
+    /// </summary>
+    internal const string VERSION_1_0_0 = "1.0.0";
+    internal const string VERSION_2_0_0 = "2.0.0";
+
     #region Parsing
 
     /// <summary>

@@ -65,5 +65,15 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components
             };
             return j;
         }
+
+        internal override void ParseAPSJSON(JToken jsonToken)
+        {
+            throw new NotImplementedException();
+        }
+
+        internal override JObject ToAPSJSON(bool includeTypeId = false)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

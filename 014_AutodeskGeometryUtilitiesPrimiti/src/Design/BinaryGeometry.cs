@@ -7,7 +7,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Design
 {
     /// <summary>
     /// Base for geometry held as a binary reference component; subclasses must set Data before
-    /// parsing, since parsing fills the existing ReferenceComp in place.
+    /// parsing, since parsing sets the ReferenceComp of the existing Data.
     /// </summary>
     public abstract class BinaryGeometry : Geometry.Geometry
     {
@@ -50,13 +50,14 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Design
                     if (jObject.ContainsKeyOfType(DXTypes.Ids.BinaryReferenceComponent))
                     {
                         var referenceCompProp = jObject.LookupTypedProperty(DXTypes.Ids.BinaryReferenceComponent);
-                        // The component wraps Data.ReferenceComp itself, so parsing into it
-                        // updates this object's data.
+                        // Parsing gives the component a new data object, which then becomes this
+                        // object's reference.
                         var referenceComp = new BinaryReferenceComponent()
                         {
                             Data = Data.ReferenceComp
                         };
                         referenceComp.ParseChangeSetJSON(referenceCompProp.Item1, referenceCompProp.Item2);
+                        Data.ReferenceComp = referenceComp.Data;
                     }
                 }
                 catch (System.Exception ex)
@@ -101,6 +102,19 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Design
                 return false;
 
             return Data == that.Data;
+        }
+        #endregion
+
+        #region APS Serialization overrides
+
+        internal override void ParseAPSJSON(JToken jsonToken)
+        {
+            throw new System.NotSupportedException("APS JSON is not supported for binary geometry.");
+        }
+
+        internal override JObject ToAPSJSON(bool includeTypeId = false)
+        {
+            throw new System.NotSupportedException("APS JSON is not supported for binary geometry.");
         }
         #endregion
 

@@ -5,6 +5,9 @@ using DXTypes = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Design
 {
+    // Declared here to win over the core type of this name in the enclosing namespace.
+    using Curve = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry.Curve;
+
     /// <summary>
     /// List of curves stored as a typed array under PropertyName.
     /// </summary>

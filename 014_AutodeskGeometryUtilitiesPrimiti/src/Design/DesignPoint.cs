@@ -5,6 +5,9 @@ using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Design
 {
+    // Declared here to win over the core type of this name in the enclosing namespace.
+    using Point = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry.Point;
+
     /// <summary>
     /// Point used in a design, read and written only in the change-set format with a nested
     /// "geometry" object.
@@ -102,6 +105,19 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Design
                 return false;
 
             return Data == that.Data;
+        }
+        #endregion
+
+        #region APS Serialization overrides
+
+        internal override void ParseAPSJSON(JToken jsonToken)
+        {
+            throw new NotSupportedException("APS JSON is not supported for \"" + GetType().Name + "\".");
+        }
+
+        internal override JObject ToAPSJSON(bool includeTypeId = false)
+        {
+            throw new NotSupportedException("APS JSON is not supported for \"" + GetType().Name + "\".");
         }
         #endregion
 

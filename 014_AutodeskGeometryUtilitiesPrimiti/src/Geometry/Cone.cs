@@ -69,14 +69,14 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
           var jo = (JObject)jsonToken;
           // The two ranges share one typed ParamRange property and are read with its schema
           // version, so both ranges always parse under the same version.
-          var urpJson = jo.LookupTypedProperty(Ids.ParamRange);
+          (string schemaVersion, JToken value) urpJson = jo.LookupTypedProperty(Ids.ParamRange);
           var uRange = new ParamRange(urpJson.schemaVersion, urpJson.value["uRange"]);
           var vRange = new ParamRange(urpJson.schemaVersion, urpJson.value["vRange"]);
-          var cpJson = jo.LookupTypedProperty(Ids.Point3d);
+          (string schemaVersion, JToken value) cpJson = jo.LookupTypedProperty(Ids.Point3d);
           var center = new Math.Point3d(cpJson.schemaVersion, cpJson.value["center"]);
           // Axis and radius both come from the single Vector3d property; a cone with only one of
           // the two vectors fails here.
-          var vpJson = jo.LookupTypedProperty(Ids.Vector3d);
+          (string schemaVersion, JToken value) vpJson = jo.LookupTypedProperty(Ids.Vector3d);
           var axis = new Math.Vector3d(vpJson.schemaVersion, vpJson.value["axis"]);
           var radius = new Math.Vector3d(vpJson.schemaVersion, vpJson.value["radius"]);
           // Angle has no version-dependent name; it is read from the Float64 property in both

@@ -67,13 +67,13 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
           // NOTE: it's important that the compiler see this as JObject rather than JToken.
           var jo = (JObject)jsonToken;
           // Both ranges come from one typed ParamRange property and share its schema version.
-          var urpJson = jo.LookupTypedProperty(Ids.ParamRange);
+          (string schemaVersion, JToken value) urpJson = jo.LookupTypedProperty(Ids.ParamRange);
           var uRange = new ParamRange(urpJson.schemaVersion, urpJson.value["uRange"]);
           var vRange = new ParamRange(urpJson.schemaVersion, urpJson.value["vRange"]);
-          var cpJson = jo.LookupTypedProperty(Ids.Point3d);
+          (string schemaVersion, JToken value) cpJson = jo.LookupTypedProperty(Ids.Point3d);
           var center = new Math.Point3d(cpJson.schemaVersion, cpJson.value["center"]);
           // Axis and radius are both read from the single Vector3d property.
-          var vpJson = jo.LookupTypedProperty(Ids.Vector3d);
+          (string schemaVersion, JToken value) vpJson = jo.LookupTypedProperty(Ids.Vector3d);
           var axis = new Math.Vector3d(vpJson.schemaVersion, vpJson.value["axis"]);
           var radius = new Math.Vector3d(vpJson.schemaVersion, vpJson.value["radius"]);
           // A cylinder has no angle; only the scale sits under Float64, named "uCoordScale" in

@@ -7,6 +7,10 @@ using Dx = Autodesk.GeometryUtilities.PrimitivesAPI;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 {
+    // Declared here to win over the core type of this name in the enclosing namespace.
+    using Point3d = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math.Point3d;
+    using Vector3d = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math.Vector3d;
+
     /// <summary>
     /// Serialization wrapper for Dx.Ellipse. Data is stored untyped in the base class and exposed
     /// typed through the Data property below, so a non-ellipse object set on the base would make

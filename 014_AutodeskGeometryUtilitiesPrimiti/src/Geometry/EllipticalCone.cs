@@ -8,6 +8,10 @@ using Dx = Autodesk.GeometryUtilities.PrimitivesAPI;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 {
+    // Declared here to win over the core type of this name in the enclosing namespace.
+    using Point3d = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math.Point3d;
+    using Vector3d = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math.Vector3d;
+
     /// <summary>
     /// A serialization object for the EllipticalCone class.
     /// <seealso cref="Autodesk.GeometryUtilities.PrimitivesAPI.EllipticalCone"/>

@@ -7,6 +7,11 @@ using DXEllipticalCylinder = Autodesk.GeometryUtilities.PrimitivesAPI.Elliptical
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry;
 
+// Declared here to win over the core type of this name in the enclosing namespace.
+using Point3d = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math.Point3d;
+
+using Vector3d = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math.Vector3d;
+
 /// <summary>
 /// Class for serializing/deserializing elliptical cylinders.
 /// </summary>
@@ -64,14 +69,14 @@ public class EllipticalCylinder : Surface
                 // Each typed group is looked up by its type id, and the returned type name is
                 // passed on so the nested component parses with the same type name the group was
                 // found under.
-                var rangeObj = obj.LookupTypedProperty(DXTypes.Ids.ParamRange);
+                (string typeName, JToken jToken) rangeObj = obj.LookupTypedProperty(DXTypes.Ids.ParamRange);
                 var uRange = new ParamRange(rangeObj.typeName, rangeObj.jToken["uRange"]);
                 var vRange = new ParamRange(rangeObj.typeName, rangeObj.jToken["vRange"]);
 
-                var ptObj = obj.LookupTypedProperty(DXTypes.Ids.Point3d);
+                (string typeName, JToken jToken) ptObj = obj.LookupTypedProperty(DXTypes.Ids.Point3d);
                 var center = new Point3d(ptObj.typeName, ptObj.jToken["center"]);
 
-                var vecObj = obj.LookupTypedProperty(DXTypes.Ids.Vector3d);
+                (string typeName, JToken jToken) vecObj = obj.LookupTypedProperty(DXTypes.Ids.Vector3d);
                 var axis = new Vector3d(vecObj.typeName, vecObj.jToken["axis"]);
                 // The major radius is read as a vector from the Vector3d group, not as a scalar.
                 var major = new Vector3d(vecObj.typeName, vecObj.jToken["majorRadius"]);

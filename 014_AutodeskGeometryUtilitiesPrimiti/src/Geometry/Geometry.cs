@@ -4,6 +4,9 @@ using DXGeometry = Autodesk.GeometryUtilities.PrimitivesAPI.Geometry;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry;
 
+// Declared here to win over the core type of this name in the enclosing namespace.
+using Base = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components.Base;
+
 /// <summary>
 /// Class for serializing/deserializing geometry JSON data.
 /// </summary>

@@ -66,7 +66,7 @@ public class GeometryData : Geometry
                  var geomName =  callParameter.Properties().ElementAt(1);
                  // Whichever of the two property names is not the platform changeset marker
                  // becomes the geometry type id. If neither is the marker, the first name is used.
-                 GeometryTypeId = DXTypes.Ids.JalranixPlatformChangeset == callName.Name ? new TypeId(geomName.Name) : new TypeId(callName.Name);           
+                 GeometryTypeId = DXTypes.Ids.AdskPlatformChangeset == callName.Name ? new TypeId(geomName.Name) : new TypeId(callName.Name);           
             }
             catch (Exception e)
             {
@@ -85,12 +85,12 @@ public class GeometryData : Geometry
     internal override JObject ToChangeSetJSON(bool includeTypeId = false)
     {
         // Without a type id there is no key to write the geometry entry under.
-        if (this.GeometryTypeId == null) { throw new JSONSerializeException("No geometry type id specified for the component."); }
+        if (this.GeometryTypeId is null) { throw new JSONSerializeException("No geometry type id specified for the component."); }
         var result = new JObject()
         {
             ["geometry"] = new JObject()
             {
-                [DXTypes.Ids.JalranixPlatformChangeset.FullId] = new JObject() {["binaryFormat"] = new JObject() },
+                [DXTypes.Ids.AdskPlatformChangeset.FullId] = new JObject() {["binaryFormat"] = new JObject() },
                 [this.GeometryTypeId.FullId] = new JObject() { ["geometryTypeId"] = new JObject() },
             },
         };
@@ -108,4 +108,13 @@ public class GeometryData : Geometry
         return this.GeometryTypeId == o.GeometryTypeId;
     }
 
+    internal override void ParseAPSJSON(JToken jsonToken)
+    {
+        throw new NotSupportedException("APS JSON is not supported for \"" + GetType().Name + "\".");
+    }
+
+    internal override JObject ToAPSJSON(bool includeTypeId = false)
+    {
+        throw new NotSupportedException("APS JSON is not supported for \"" + GetType().Name + "\".");
+    }
 }

@@ -7,6 +7,11 @@ using DXHelix = Autodesk.GeometryUtilities.PrimitivesAPI.Helix;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry;
 
+// Declared here to win over the core type of this name in the enclosing namespace.
+using Point3d = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math.Point3d;
+
+using Vector3d = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math.Vector3d;
+
 /// <summary>
 /// Class for serializing/deserializing helices.
 /// </summary>
@@ -58,14 +63,14 @@ public class Helix : Curve
             try
             {
                 var obj = (JObject)jsonToken;
-                var rangeObj = obj.LookupTypedProperty(DXTypes.Ids.ParamRange);
+                (string typeName, JToken jToken) rangeObj = obj.LookupTypedProperty(DXTypes.Ids.ParamRange);
                 var pRange = new ParamRange(rangeObj.typeName, rangeObj.jToken["range"]);
 
-                var ptObj = obj.LookupTypedProperty(DXTypes.Ids.Point3d);
+                (string typeName, JToken jToken) ptObj = obj.LookupTypedProperty(DXTypes.Ids.Point3d);
                 var axisPt = new Point3d(ptObj.typeName, ptObj.jToken["axisPoint"]);
                 var startPt = new Point3d(ptObj.typeName, ptObj.jToken["startPoint"]);
 
-                var axisObj = obj.LookupTypedProperty(DXTypes.Ids.Vector3d);
+                (string typeName, JToken jToken) axisObj = obj.LookupTypedProperty(DXTypes.Ids.Vector3d);
                 var axis = new Vector3d(axisObj.typeName, axisObj.jToken["axis"]);
 
                 // Unlike the elliptical cylinder, the Float64 and Bool groups are optional here. A

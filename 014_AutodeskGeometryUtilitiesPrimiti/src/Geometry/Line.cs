@@ -8,6 +8,9 @@ using static Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 {
+	// Declared here to win over the core type of this name in the enclosing namespace.
+	using Vector3d = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math.Vector3d;
+
 	/// <summary>
 	/// Wraps a PrimitivesAPI.Line so it can be read from and written to change-set JSON (versions
 	/// 1.0.0 and 2.0.0) and APS JSON.

@@ -9,6 +9,9 @@ using static Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.DXTypes.Ids;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 {
+	// Declared here to win over the core type of this name in the enclosing namespace.
+	using Base = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components.Base;
+
 	/// <summary>
 	/// Wraps a PrimitivesAPI ParamRange: a range type plus low and high bounds.
 	/// </summary>

@@ -5,6 +5,10 @@ using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 {
+    // Declared here to win over the core type of this name in the enclosing namespace.
+    using Point3d = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math.Point3d;
+    using Vector3d = Autodesk.GeometryUtilities.PrimitivesAPI.IO.Math.Vector3d;
+
     /// <summary>
     /// Torus surface read from and written to the change-set format (versions 1.0.0 and 2.0.0) and
     /// the APS format; Data must be a PrimitivesAPI.Torus.

@@ -60,6 +60,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON
                 [DXTypes.Ids.BinaryReferenceComponent] = (version, jsonObj) => new Components.BinaryReferenceComponent(version, jsonObj),
                 [DXTypes.Ids.BoundingBox3d] = (version, jsonObj) => new Geometry.BoundingBox3d(version, jsonObj),
                 [DXTypes.Ids.BRep] = (version, jsonObj) => new Design.BRep(version, jsonObj),
+                [DXTypes.Ids.BSurface] = (version, jsonObj) => new Geometry.BSurface(version, jsonObj),
                 [DXTypes.Ids.Circle] = (version, jsonObj) => new Geometry.Circle(version, jsonObj),
                 [DXTypes.Ids.CompositeCurve] = (version, jsonObj) => new Geometry.CompositeCurve(version, jsonObj),
                 [DXTypes.Ids.Cone] = (version, jsonObj) => new Geometry.Cone(version, jsonObj),
@@ -144,6 +145,19 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON
         }
 
         /// <summary>
+        /// Helper for creating an object of type T given the TypeId of the object.
+        /// </summary>
+        /// <tparam name="T">Type of the object to create.</tparam>
+        /// <param name="jsonObj">JSON object to create object.</param>
+        /// <param name="typeId">TypeId of the object.</param>
+        /// <returns>Object given TypeId of the object.</returns>
+        public static T FromTypeId<T>(this JObject jsonObj, TypeId typeId) where T : Components.Base
+        {
+            var obj = jsonObj.BaseFromTypeId(typeId) as T;
+            return (obj != null) ? obj : throw new JSONParseException("Object is not a \"" + typeof(T).Name + "\"");
+        }
+
+        /// <summary>
         /// Helper for creating a Geometry object.  This first token must be the name of the geometry and only parses that geometry type.
         /// </summary>
         /// <param name="jsonToken">JSON object to create object.</param>
@@ -188,8 +202,16 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON
                     return new Geometry.Circle() { Data = circleValue };
                 case CompositeCurve compositeCurveValue:
                     return new Geometry.CompositeCurve() { Data = compositeCurveValue };
+                case Cone coneValue:
+                    return new Geometry.Cone() { Data = coneValue };
+                case Cylinder cylinderValue:
+                    return new Geometry.Cylinder() { Data = cylinderValue };
                 case Ellipse ellipseValue:
                     return new Geometry.Ellipse() { Data = ellipseValue };
+                case EllipticalCone ellipticalConeValue:
+                    return new Geometry.EllipticalCone() { Data = ellipticalConeValue };
+                case EllipticalCylinder ellipticalCylinderValue:
+                    return new Geometry.EllipticalCylinder() { Data = ellipticalCylinderValue };
                 case DX.DesignPoint designPointValue:
                     return new Design.DesignPoint() { Data = designPointValue };
                 case DX.GeometryContainer geometryContainerValue:
@@ -214,6 +236,8 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON
                     return new Geometry.Polyline() { Data = polylineValue };
                 case Sphere sphereValue:
                     return new Geometry.Sphere() { Data = sphereValue };
+                case Torus torusValue:
+                    return new Geometry.Torus() { Data = torusValue };
                 case Vector3d vector3dValue:
                     return new Math.Vector3d() { Data = vector3dValue };
             }
