@@ -162,7 +162,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
       catch (Exception ex)
       {
         Context.Logger.Log(Logger.Level.Error, Resources.LogMessages.ConversionAPISystemException, ex);
-        throw new BodyCountException(Resources.LogMessages.ConversionAPISystemException, ex);
+        throw new StylesException(Resources.LogMessages.ConversionAPISystemException, ex);
       }
     }
 

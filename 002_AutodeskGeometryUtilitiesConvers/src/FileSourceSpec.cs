@@ -1,4 +1,5 @@
 using Autodesk.GeometryUtilities.ConversionAPI.Internal;
+using Autodesk.GeometryToolkit;
 using Autodesk.GeometryUtilities.PrimitivesAPI;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;

@@ -39,10 +39,13 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
         public IReadOnlyDictionary<ulong, ulong> PolygonStyleIndex { get; internal set; }
 
         /// <summary>
-        /// Path stays null when the conversion names no output file.
+        /// Path stays null when the conversion names no output file. A file target is made once its
+        /// conversion has run, so it starts as Succeeded; the callers set Failed where the run or
+        /// the translator's report says so.
         /// </summary>
         internal FileTargetSpec(ConversionSpec conversion, FullContext context ) : base(conversion, context.OutputDirectory)
         {
+            Status = ConversionStatus.Succeeded;
             var fileName = conversion.OutputFile;
             if (!string.IsNullOrWhiteSpace(fileName))
             {

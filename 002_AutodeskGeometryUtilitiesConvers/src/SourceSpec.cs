@@ -65,7 +65,12 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
             GEOMETRY=1,
             INSTANCE=2,
             MULTI_SOURCE=3,
-            GROUP=4
+            GROUP=4,
+
+            File = FILE,
+            Geometry = GEOMETRY,
+            Instance = INSTANCE,
+            Group = GROUP
         }
 
         internal virtual JObject ToJSON()

@@ -1,3 +1,5 @@
+using Newtonsoft.Json.Linq;
+
 namespace Autodesk.DesignTranslator
 {
     /// <summary>
@@ -5,5 +7,24 @@ namespace Autodesk.DesignTranslator
     /// </summary>
     public abstract class ProducerOptions : Options
     {
+        /// <summary>
+        /// File of the external schemas that the sources' properties use, one JSON schema a line;
+        /// null for none.
+        /// </summary>
+        public string SchemaFile { get; set; }
+
+        /// <summary>
+        /// Serialize options as a JSON object.
+        /// </summary>
+        /// <returns></returns>
+        public override JObject ToJSON()
+        {
+            var options = base.ToJSON();
+            if (SchemaFile != null)
+            {
+                options["schema-file"] = SchemaFile;
+            }
+            return options;
+        }
     }
 }

@@ -322,7 +322,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                     // The wildcard also catches numbered outputs, e.g. "part.stl" matches
                     // "part.stl" and "part_1.stl". Any other file whose name begins with the same
                     // stem and ends with the same extension is deleted as well.
-                    var files = Directory.GetFiles(context.OutputDirectory, $"{partialName}*.{conversion.TargetFormat}");
+                    var files = Directory.GetFiles(context.OutputDirectory, $"{partialName}*{conversion.TargetFormat.FileSuffixFromFormat()}");
                     foreach (var file in files)
                     {
                         try

@@ -167,7 +167,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Properties
                 TypeId = jObj["typeId"].ToString();
 
             if (jObj["label"] != null)
-                Label = jObj["label"].ToString();
+                _label = jObj["label"].ToString();
 
             if (jObj["description"] != null)
                 Description = jObj["description"].ToString();

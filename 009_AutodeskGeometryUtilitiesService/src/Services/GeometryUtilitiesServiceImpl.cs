@@ -21,6 +21,8 @@ using GuSDKAssetInfo = Autodesk.GeometryUtilities.SDK.AssetInfo;
 using GuSDKBodyInfo = Autodesk.GeometryUtilities.SDK.BodyInfo;
 using GuSDKBodyType = Autodesk.GeometryUtilities.SDK.BodyType;
 using DataFormat = Autodesk.GeometryUtilities.ConversionAPI.DataFormat;
+using StyleInfo = Autodesk.GeometryUtilities.PrimitivesAPI.StyleInfo;
+using ColorSourceType = Autodesk.GeometryUtilities.PrimitivesAPI.ColorSourceType;
 using static Autodesk.GeometryUtilitiesService.Services.Helpers.MeshHelpers;
 using SourceBodyCountRequest = Autodesk.GeometryUtilitiesService.Grpc.SourceBodyCountRequest;
 using SourceBodyCountResponse = Autodesk.GeometryUtilitiesService.Grpc.SourceBodyCountResponse;
@@ -560,7 +562,7 @@ namespace Autodesk.GeometryUtilitiesService.Services
         {
             return Execute(ct =>
             {
-                var url = BuildExchangeUrl(request.CollectionId, request.ExchangeId);
+                var url = ConversionAPI.DX.ExchangeUrl(request.CollectionId, request.ExchangeId);
                 var producerOptions = new DXProducerOptions
                 {
                     Url = url,
@@ -731,6 +733,8 @@ namespace Autodesk.GeometryUtilitiesService.Services
         private Task<T> Execute<T>(Func<CancellationToken, T> action, Func<Exception, T> onError, ServerCallContext context)
         {
             var ct = BeginCancellableOperation(context);
+            // Cancelling stops the translator processes the operation waits on, so that it returns.
+            using var stopTranslators = ct.Register(ProcessManager.CancelAll);
             CancellationTokenSource? localCts;
             lock (_ctsLock) { localCts = _activeCts; }
             try
@@ -757,13 +761,6 @@ namespace Autodesk.GeometryUtilitiesService.Services
         #endregion
 
         #region Private Helper Methods
-
-        private static string BuildExchangeUrl(string collectionId, string exchangeId)
-        {
-            var env = Environment.GetEnvironmentVariable("DXSDKEnvironment") ?? "prod";
-            var host = env.Equals("stg", StringComparison.OrdinalIgnoreCase) ? "developer-stg.api.autodesk.com" : "developer.api.autodesk.com";
-            return $"https://{host}/exchange/v1/collections/{collectionId}/exchanges/{exchangeId}";
-        }
 
         private static string GetStagedMeshPath(string outputDirectory, string assetId)
         {
@@ -1094,6 +1091,8 @@ namespace Autodesk.GeometryUtilitiesService.Services
                 Autodesk.GeometryUtilitiesService.Grpc.DataFormat.Ifc => DataFormat.Ifc,
                 Autodesk.GeometryUtilitiesService.Grpc.DataFormat.Obj => DataFormat.Obj,
                 Autodesk.GeometryUtilitiesService.Grpc.DataFormat.Svf => DataFormat.Svf,
+                Autodesk.GeometryUtilitiesService.Grpc.DataFormat.Smb => DataFormat.Smb,
+                Autodesk.GeometryUtilitiesService.Grpc.DataFormat.Ttmesh => DataFormat.Ttmesh,
                 _ => DataFormat.Step
             };
         }

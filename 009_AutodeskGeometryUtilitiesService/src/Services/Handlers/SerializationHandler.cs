@@ -4,6 +4,7 @@ using Autodesk.GeometryUtilitiesService.Grpc;
 using Autodesk.GeometryUtilities.PrimitivesAPI;
 using Autodesk.GeometryUtilities.PrimitivesAPI.DX;
 using Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON;
+using ObjectFactory = Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.ObjectFactory;
 
 namespace Autodesk.GeometryUtilitiesService.Services.Handlers
 {

@@ -7,6 +7,9 @@ using Autodesk.GeometryUtilities.PrimitivesAPI;
 using Autodesk.GeometryUtilities.SDK;
 using Autodesk.GeometryUtilities.MeshAPI;
 using static Autodesk.GeometryUtilities.PrimitivesAPI.StyleInfo;
+using BodyType = Autodesk.GeometryUtilities.SDK.BodyType;
+using Client = Autodesk.GeometryUtilities.SDK.Client;
+using StyleInfo = Autodesk.GeometryUtilities.PrimitivesAPI.StyleInfo;
 
 namespace Autodesk.GeometryUtilitiesService.Services.Helpers
 {

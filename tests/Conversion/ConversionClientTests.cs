@@ -1,0 +1,225 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Autodesk.GeometryUtilities.BRepAPI;
+using Autodesk.GeometryUtilities.ConversionAPI;
+using Autodesk.GeometryUtilities.ConversionAPI.Exceptions;
+using Autodesk.GeometryUtilities.ConversionAPI.Internal;
+using Autodesk.GeometryUtilities.ConversionAPI.Properties;
+using Autodesk.GeometryUtilities.MeshAPI;
+using Autodesk.GeometryUtilities.PrimitivesAPI;
+using Xunit;
+using Mesh = Autodesk.GeometryUtilities.MeshAPI.Mesh;
+using MeshFace = Autodesk.GeometryUtilities.MeshAPI.Face;
+using MeshVertex = Autodesk.GeometryUtilities.PrimitivesAPI.Vertex;
+
+namespace Tests.Conversion
+{
+    /// <summary>
+    /// The conversion library's jobs through Client, on the translator and toolkit stand-ins.
+    /// In the collection of the tests that set the stand-in's exchange folder (an environment
+    /// variable of the whole process).
+    /// </summary>
+    [Collection("DesignTranslatorExchangeFolder")]
+    public class ConversionClientTests : IDisposable
+    {
+        private readonly string _dir = Directory.CreateTempSubdirectory("conv").FullName;
+        private string Out => Directory.CreateDirectory(Path.Combine(_dir, "out")).FullName;
+
+        public void Dispose() => Directory.Delete(_dir, true);
+
+        /// <summary>
+        /// An OBJ file with two objects, each with its own material.
+        /// </summary>
+        private string TwoObjectObj(string name = "two")
+        {
+            File.WriteAllText(Path.Combine(_dir, name + ".mtl"), "newmtl Red\nKd 1 0 0\nnewmtl Blue\nKd 0 0 1\n");
+            var path = Path.Combine(_dir, name + ".obj");
+            File.WriteAllText(path, $"mtllib {name}.mtl\no Left\nv 0 0 0\nv 1 0 0\nv 0 1 0\nusemtl Red\nf 1 2 3\n" +
+                "o Right\nv 2 0 0\nv 3 0 0\nv 2 1 0\nusemtl Blue\nf 4 5 6\n");
+            return path;
+        }
+
+        private static Mesh Triangle()
+        {
+            var mesh = new Mesh { ID = "tri", MeshColor = new Color(0, 255, 0, 255) };
+            mesh.Vertices.AddRange(new[] { new MeshVertex(0, 0, 0), new MeshVertex(1, 0, 0), new MeshVertex(0, 1, 0) });
+            mesh.Faces.Add(new MeshFace { Corners = new List<int> { 0, 1, 2 } });
+            return mesh;
+        }
+
+        private TargetSpec ConvertOne(SourceSpec source, DataFormat target)
+        {
+            var client = new Client(Out);
+            return client.ConvertSources(new[] { new AssetConversionSpec { Source = source, TargetFormat = target } }).Single();
+        }
+
+        [Fact]
+        public void MeshToTtmesh()
+        {
+            var target = (FileTargetSpec)ConvertOne(new GeometrySourceSpec { ID = "tri", GeometryData = Triangle() }, DataFormat.TTMESH);
+
+            Assert.Equal(ConversionStatus.Succeeded, target.Status);
+            Assert.Equal(Path.Combine(Out, "tri.ttmesh"), target.Path);
+            var read = new Mesh();
+            read.ReadFromDirectArrays(target.Path);
+            Assert.Equal(3, read.Vertices.Count);
+        }
+
+        [Fact]
+        public void BodyToSmb()
+        {
+            var body = new Body();
+            body.AddFace(new Sphere(new Point3d(0, 0, 0), new Vector3d(1, 0, 0), new Vector3d(0, 0, 1)), false);
+
+            var target = (FileTargetSpec)ConvertOne(new GeometrySourceSpec { ID = "ball", GeometryData = body }, DataFormat.SMB);
+
+            Assert.Equal(ConversionStatus.Succeeded, target.Status);
+            Assert.Single(IO.AsmFileToBRep(target.Path));
+        }
+
+        [Theory]
+        [InlineData(DataFormat.OBJ, ".obj")]
+        [InlineData(DataFormat.STEP, ".stp")]
+        [InlineData(DataFormat.IFC, ".ifc")]
+        public void ObjFileToFile(DataFormat format, string suffix)
+        {
+            var target = (FileTargetSpec)ConvertOne(new FileSourceSpec { Path = TwoObjectObj() }, format);
+
+            // Incomplete before FileTargetSpec was given a status.
+            Assert.Equal(ConversionStatus.Succeeded, target.Status);
+            Assert.Equal(Path.Combine(Out, "two" + suffix), target.Path);
+            Assert.True(File.Exists(target.Path));
+        }
+
+        [Fact]
+        public void ObjFileToMesh()
+        {
+            var target = (GeometryTargetSpec)ConvertOne(new FileSourceSpec { Path = TwoObjectObj() }, DataFormat.Mesh);
+
+            Assert.Equal(ConversionStatus.Succeeded, target.Status);
+            Assert.Equal(2, ((Mesh)target.GeometryData).Faces.Count);
+            // The intermediate .ttmesh is removed.
+            Assert.Empty(Directory.GetFiles(Out));
+        }
+
+        [Fact]
+        public void TtmeshFileToMesh()
+        {
+            var path = Path.Combine(_dir, "tri.ttmesh");
+            Triangle().WriteTo(path);
+
+            var target = (GeometryTargetSpec)ConvertOne(new FileSourceSpec { Path = path }, DataFormat.Mesh);
+
+            Assert.Equal(ConversionStatus.Succeeded, target.Status);
+            Assert.Equal(3, ((Mesh)target.GeometryData).Vertices.Count);
+        }
+
+        [Fact]
+        public void ExchangeToObj()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(_dir, "exchanges")).FullName;
+            File.Copy(TwoObjectObj(), Path.Combine(folder, "ex1.obj"));
+            Environment.SetEnvironmentVariable("DESIGNTRANSLATOR_EXCHANGE_FOLDER", folder);
+            var exchange = new ExchangeConversionSpec
+            {
+                Exchange = new Exchange { CollectionId = "col1", ExchangeId = "ex1", AccessToken = "token" },
+                TargetFormat = DataFormat.OBJ
+            };
+
+            var target = (FileTargetSpec)new Client(Out).ConvertSources(new[] { exchange }).Single();
+
+            Assert.Equal(ConversionStatus.Succeeded, target.Status);
+            Assert.True(File.Exists(Path.Combine(Out, "ex1.obj")));
+        }
+
+        [Fact]
+        public void StylesOfObjFile()
+        {
+            var styles = new Client(Out).GetStylesInfo(new FileSourceSpec { Path = TwoObjectObj() }).ToList();
+
+            Assert.Equal(2, styles.Count);
+            Assert.Contains(styles, s => s.DiffuseColor.Red == 255 && s.DiffuseColor.Blue == 0);
+            Assert.Contains(styles, s => s.DiffuseColor.Red == 0 && s.DiffuseColor.Blue == 255);
+        }
+
+        [Fact]
+        public void BodyCountOfObjFile()
+        {
+            Assert.Equal(2, new Client(Out).SourceBodyCount(new FileSourceSpec { Path = TwoObjectObj() }));
+        }
+
+        [Fact]
+        public void BodyInfoOfObjFile()
+        {
+            var bodies = new Client(Out).SourceBodyInfo(new FileSourceSpec { Path = TwoObjectObj() }).ToList();
+
+            Assert.Equal(2, bodies.Count);
+            Assert.Equal(2, bodies.Select(b => b.BodyId).Distinct().Count());
+        }
+
+        [Fact]
+        public void SourceInfoOfObjFile()
+        {
+            var spec = new FileSourceSpec { Path = TwoObjectObj() };
+
+            var info = new Client(Out).SourceInfo(new[] { spec }).Single();
+
+            Assert.Same(spec, info.SourceSpec);
+            Assert.Equal(2, info.BodyInfo.Count());
+            Assert.Equal(2, info.StyleInfo.Count());
+        }
+
+        [Fact]
+        public void MultiSourceWithPropertiesWrittenAndReadBack()
+        {
+            var multi = new MultiSourceSpec { ID = "root", LengthUnits = UnitType.MilliMeter };
+            multi.Properties.Add(new PropertySingle("p1", "Material", new ValueString("steel")));
+            var instance = new InstanceSpec { ID = "i1", InstanceOf = new FileSourceSpec { ID = "f1", Path = "part.ttmesh" } };
+            instance.Properties.Add("p1");
+            multi.Sources.Add(instance);
+            var path = Path.Combine(_dir, "multi.json");
+
+            SourceSpecUtil.WriteToJsonFile(multi, path, "tests");
+            // Threw ReadOnlyPropertyException while the loader set Label through its setter.
+            var read = SourceSpecUtil.ReadFromJsonFile(path);
+
+            Assert.Equal(UnitType.MilliMeter, read.LengthUnits);
+            Assert.Equal("Material", read.Properties["p1"].Label);
+            var readInstance = Assert.IsType<InstanceSpec>(read.Sources.Single());
+            Assert.Equal("part.ttmesh", ((FileSourceSpec)readInstance.InstanceOf).Path);
+            Assert.Equal(new[] { "p1" }, readInstance.Properties);
+        }
+
+        [Fact]
+        public void MissingOutputDirectoryIsRefused()
+        {
+            var client = new Client(Path.Combine(_dir, "missing"));
+            var spec = new AssetConversionSpec { Source = new FileSourceSpec { Path = TwoObjectObj() }, TargetFormat = DataFormat.OBJ };
+
+            Assert.Throws<OutputDirectoryException>(() => client.ConvertSources(new[] { spec }));
+        }
+
+        [Fact]
+        public void CancelledConversionRemovesItsOutput()
+        {
+            var client = new Client(Out);
+            var context = (FullContext)client.Context;
+            context.TranslationCancellationTesting = true;
+            context.CancellationTokenSource = new CancellationTokenSource();
+            var partial = Path.Combine(Out, "two.stp");
+            File.WriteAllText(partial, "partial output");
+            var spec = new AssetConversionSpec { Source = new FileSourceSpec { Path = TwoObjectObj() }, TargetFormat = DataFormat.STEP };
+
+            var run = Task.Run(() => client.ConvertSources(new[] { spec }));
+            context.CancellationTokenSource.CancelAfter(500);
+
+            Assert.Throws<GeometryConversionException>(() => run.GetAwaiter().GetResult());
+            // The cleanup globbed "two*.STEP" (the enum's name), not the suffix.
+            Assert.True(SpinWait.SpinUntil(() => !File.Exists(partial), 5000));
+        }
+    }
+}
