@@ -1,4 +1,3 @@
-using Autodesk.GeometryUtilities.PrimitivesAPI;
 using FDX.Proto;
 using System;
 using System.Collections.Generic;
@@ -12,24 +11,22 @@ namespace Autodesk.GeometryUtilities.MeshAPI
     public static class MeshUtils
     {
         /// <summary>
-        /// Extracts one style per distinct face color, plus one for the mesh color (last), and
-        /// maps each colored face index to its style index. Each style also gets an id set holding
-        /// its style id, in the same order, so the map indexes both lists.
-        /// Returns false when the mesh has no faces or no color at all.
+        /// Extracts styles and vertex color index mapping from a Mesh.
         /// </summary>
-        public static bool GetStylesAndIndexMapping(Mesh inMesh, List<StyleInfo> outStylesInfo, IdSetSet outIdSets, IDictionary<ulong, ulong> outStylesIndexMap)
+        public static bool GetStylesAndIndexMapping(Autodesk.GeometryUtilities.MeshAPI.Mesh inMesh, List<Autodesk.GeometryUtilities.PrimitivesAPI.StyleInfo> outStylesInfo, IdSetSet outIdSets, IDictionary<ulong, ulong> outStylesIndexMap)
         {
             try
             {
-                // An empty or null mesh gives no styles and returns false.
+                // An empty or null mesh gives no styles and returns false, so the caller leaves
+                // the spec unchanged.
                 if (inMesh == null || inMesh.Faces.Count < 1)
                 {
                     return false;
                 }
-
-                var stylesList = new List<Color>();
-
-                // Check valid colors in mesh faces
+                
+                var stylesList = new List<Autodesk.GeometryUtilities.PrimitivesAPI.Color>();
+                
+                // Check valid colors in mesh faces 
                 foreach (var face in inMesh.Faces)
                 {
                     // Colors are compared with ==, so whether two faces share a style depends on
@@ -40,13 +37,13 @@ namespace Autodesk.GeometryUtilities.MeshAPI
                         stylesList.Add(face.FaceColor);
                     }
                 }
-
+                
                 // If we get no valid Faces Colors, and no valid Mesh Color, no need to continue and extract styles
                 if (stylesList.Count == 0 && inMesh.MeshColor == null)
                 {
                     return false;
                 }
-
+                
                 // If a valid Mesh Color is found, it shall be placed at the end of the styles list.
                 if (inMesh.MeshColor != null)
                 {
@@ -54,45 +51,56 @@ namespace Autodesk.GeometryUtilities.MeshAPI
                     // below uses that last slot to mark the Body style.
                     stylesList.Add(inMesh.MeshColor);
                 }
-
-                Color[] colorsArray = stylesList.ToArray();
+                
+                Autodesk.GeometryUtilities.PrimitivesAPI.Color[] colorsArray = stylesList.ToArray();
 
                 // Mapping between faces and styles related to vertex color extraction
-                ulong i = 0;
-                foreach (var face in inMesh.Faces)
+                if (stylesList.Count > 0)
                 {
-                    if (face.FaceColor != null)
+                    ulong i = 0;
+                    foreach (var face in inMesh.Faces)
                     {
-                        // Array.IndexOf uses Equals and finds the first match, so face colors
-                        // never resolve to the mesh color slot appended at the end.
-                        int index = Array.IndexOf(colorsArray, face.FaceColor);
-                        // Faces with no color get no entry, so the map can be sparse.
-                        outStylesIndexMap.Add(i, (ulong)index);
+                        if (face.FaceColor != null)
+                        {
+                            // Array.IndexOf uses Equals, not the == used above. It finds the first
+                            // match, so face colors never resolve to the mesh color slot appended
+                            // at the end.
+                            int index = Array.IndexOf(colorsArray, face.FaceColor);
+                            // Faces are numbered from zero in enumeration order. Faces with no
+                            // color get no entry, so the map can be sparse.
+                            outStylesIndexMap.Add(i, (ulong)index);
+                        }
+                        i++;
                     }
-                    i++;
                 }
-
-                // Setting of the styles info
-                for (int s = 0; s < colorsArray.Length; s++)
+                
+                // Setting of the styles info 
+                for (int i = 0; i < colorsArray.Length; i++)
                 {
-                    bool isMeshColor = s == colorsArray.Length - 1 && inMesh.MeshColor != null;
-
+                    bool isMeshColor = false;
+                    
+                    if (i == colorsArray.Length - 1 && inMesh.MeshColor != null)
+                    {
+                        isMeshColor = true;
+                    }
+                    
                     // Each call makes new style ids, so the same mesh read twice gives different
                     // RenderStyleIds.
                     string actStyle = Guid.NewGuid().ToString();
-                    outStylesInfo.Add(new StyleInfo
+                    outStylesInfo.Add(new Autodesk.GeometryUtilities.PrimitivesAPI.StyleInfo
                     {
                         RenderStyleId = actStyle,
-                        DiffuseColor = new Color
+                        DiffuseColor = new Autodesk.GeometryUtilities.PrimitivesAPI.Color
                         {
-                            Red = colorsArray[s].Red,
-                            Green = colorsArray[s].Green,
-                            Blue = colorsArray[s].Blue,
-                            Alpha = colorsArray[s].Alpha
+                            Red = colorsArray[i].Red,
+                            Green = colorsArray[i].Green,
+                            Blue = colorsArray[i].Blue,
+                            Alpha = colorsArray[i].Alpha
                         },
-                        UsedFor = isMeshColor ? ColorSourceType.Body : ColorSourceType.Mesh,
+                        UsedFor = isMeshColor ? Autodesk.GeometryUtilities.PrimitivesAPI.ColorSourceType.Body : Autodesk.GeometryUtilities.PrimitivesAPI.ColorSourceType.Mesh,
                         Transparency = 1.0f
                     });
+                    // Each style's id set holds its style id, in the same order as the styles.
                     outIdSets.Idsets.Add(new IdSet { Id = { actStyle } });
                 }
                 return true;
