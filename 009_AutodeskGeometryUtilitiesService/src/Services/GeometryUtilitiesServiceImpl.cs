@@ -21,8 +21,6 @@ using GuSDKAssetInfo = Autodesk.GeometryUtilities.SDK.AssetInfo;
 using GuSDKBodyInfo = Autodesk.GeometryUtilities.SDK.BodyInfo;
 using GuSDKBodyType = Autodesk.GeometryUtilities.SDK.BodyType;
 using DataFormat = Autodesk.GeometryUtilities.ConversionAPI.DataFormat;
-using StyleInfo = Autodesk.GeometryUtilities.PrimitivesAPI.StyleInfo;
-using ColorSourceType = Autodesk.GeometryUtilities.PrimitivesAPI.ColorSourceType;
 using static Autodesk.GeometryUtilitiesService.Services.Helpers.MeshHelpers;
 using SourceBodyCountRequest = Autodesk.GeometryUtilitiesService.Grpc.SourceBodyCountRequest;
 using SourceBodyCountResponse = Autodesk.GeometryUtilitiesService.Grpc.SourceBodyCountResponse;

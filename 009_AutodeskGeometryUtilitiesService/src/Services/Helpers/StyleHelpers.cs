@@ -9,7 +9,6 @@ using Autodesk.GeometryUtilities.MeshAPI;
 using static Autodesk.GeometryUtilities.PrimitivesAPI.StyleInfo;
 using BodyType = Autodesk.GeometryUtilities.SDK.BodyType;
 using Client = Autodesk.GeometryUtilities.SDK.Client;
-using StyleInfo = Autodesk.GeometryUtilities.PrimitivesAPI.StyleInfo;
 
 namespace Autodesk.GeometryUtilitiesService.Services.Helpers
 {
