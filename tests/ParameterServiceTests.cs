@@ -10,17 +10,13 @@ public class ParameterServiceTests
     {
         using var service = new ServiceProcess("012_AutodeskParameterService", "Autodesk.ParameterService");
         using var http = new HttpClient();
-        HttpResponseMessage response = null;
-        for (var i = 0; response == null; i++)
+        service.WaitUntilBound();
+        var request = new HttpRequestMessage(HttpMethod.Post, $"http://localhost:{service.Port}/parameters.Service/Get")
         {
-            var request = new HttpRequestMessage(HttpMethod.Post, $"http://localhost:{service.Port}/parameters.Service/Get")
-            {
-                Content = new ByteArrayContent(new byte[5]),
-            };
-            request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/grpc-web");
-            try { response = await http.SendAsync(request); }
-            catch (HttpRequestException) when (i < 50) { await Task.Delay(100); }
-        }
+            Content = new ByteArrayContent(new byte[5]),
+        };
+        request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/grpc-web");
+        var response = await http.SendAsync(request);
         // The service declares no RPC: the host answers the call as gRPC-Web, Unimplemented.
         Assert.Equal("12", response.Headers.TryGetValues("grpc-status", out var status) ? status.Single() : null);
 

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 
 namespace Tests;
@@ -30,6 +31,23 @@ public sealed class ServiceProcess : IDisposable
             while ((line = Process.StandardOutput.ReadLine()) != null) lock (Output) Output.WriteLine(line);
         });
     }
+
+    /// <summary>
+    /// Waits up to 30 s for the port to take connections: the port is printed before the host binds it.
+    /// </summary>
+    public void WaitUntilBound()
+    {
+        var clock = Stopwatch.StartNew();
+        while (true)
+        {
+            try { using var tcp = new TcpClient("localhost", Port); return; }
+            catch (SocketException) when (clock.Elapsed.TotalSeconds < 30 && !Process.HasExited) { Thread.Sleep(100); }
+        }
+    }
+
+    /// <summary>Whether process pid has started a child process.</summary>
+    public static bool HasChildProcess(int pid) =>
+        Directory.GetDirectories($"/proc/{pid}/task").Any(task => File.ReadAllText(Path.Combine(task, "children")).Trim().Length > 0);
 
     /// <summary>Sends SIGINT, as Ctrl-C does.</summary>
     public void Interrupt() => Process.Start("kill", $"-INT {Process.Id}")!.WaitForExit();

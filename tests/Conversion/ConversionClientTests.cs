@@ -20,10 +20,7 @@ namespace Tests.Conversion
 {
     /// <summary>
     /// The conversion library's jobs through Client, on the translator and toolkit stand-ins.
-    /// In the collection of the tests that set the stand-in's exchange folder (an environment
-    /// variable of the whole process).
     /// </summary>
-    [Collection("DesignTranslatorExchangeFolder")]
     public class ConversionClientTests : IDisposable
     {
         private readonly string _dir = Directory.CreateTempSubdirectory("conv").FullName;
@@ -123,17 +120,22 @@ namespace Tests.Conversion
         {
             var folder = Directory.CreateDirectory(Path.Combine(_dir, "exchanges")).FullName;
             File.Copy(TwoObjectObj(), Path.Combine(folder, "ex1.obj"));
+            var previous = Environment.GetEnvironmentVariable("DESIGNTRANSLATOR_EXCHANGE_FOLDER");
             Environment.SetEnvironmentVariable("DESIGNTRANSLATOR_EXCHANGE_FOLDER", folder);
-            var exchange = new ExchangeConversionSpec
+            try
             {
-                Exchange = new Exchange { CollectionId = "col1", ExchangeId = "ex1", AccessToken = "token" },
-                TargetFormat = DataFormat.OBJ
-            };
+                var exchange = new ExchangeConversionSpec
+                {
+                    Exchange = new Exchange { CollectionId = "col1", ExchangeId = "ex1", AccessToken = "token" },
+                    TargetFormat = DataFormat.OBJ
+                };
 
-            var target = (FileTargetSpec)new Client(Out).ConvertSources(new[] { exchange }).Single();
+                var target = (FileTargetSpec)new Client(Out).ConvertSources(new[] { exchange }).Single();
 
-            Assert.Equal(ConversionStatus.Succeeded, target.Status);
-            Assert.True(File.Exists(Path.Combine(Out, "ex1.obj")));
+                Assert.Equal(ConversionStatus.Succeeded, target.Status);
+                Assert.True(File.Exists(Path.Combine(Out, "ex1.obj")));
+            }
+            finally { Environment.SetEnvironmentVariable("DESIGNTRANSLATOR_EXCHANGE_FOLDER", previous); }
         }
 
         [Fact]
@@ -215,9 +217,12 @@ namespace Tests.Conversion
             var spec = new AssetConversionSpec { Source = new FileSourceSpec { Path = TwoObjectObj() }, TargetFormat = DataFormat.STEP };
 
             var run = Task.Run(() => client.ConvertSources(new[] { spec }));
-            context.CancellationTokenSource.CancelAfter(500);
+            // Cancelled once the translator runs; it shows up a moment before ProcessManager tracks it.
+            Assert.True(SpinWait.SpinUntil(() => ServiceProcess.HasChildProcess(Environment.ProcessId), 10000));
+            Thread.Sleep(300);
+            context.CancellationTokenSource.Cancel();
 
-            Assert.Throws<GeometryConversionException>(() => run.GetAwaiter().GetResult());
+            Assert.Throws<GeometryConversionException>(() => run.WaitAsync(TimeSpan.FromSeconds(60)).GetAwaiter().GetResult());
             // The cleanup globbed "two*.STEP" (the enum's name), not the suffix.
             Assert.True(SpinWait.SpinUntil(() => !File.Exists(partial), 5000));
         }

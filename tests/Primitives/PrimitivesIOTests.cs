@@ -12,13 +12,9 @@ using static Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON.ObjectFactory;
 namespace Tests.Primitives
 {
     /// <summary>
-    /// The JSON layer reads the format and schema from global settings, so these tests share one
-    /// collection and restore the settings.
+    /// The JSON layer reads the format and schema from global settings, so these tests restore
+    /// the settings.
     /// </summary>
-    [CollectionDefinition("PrimitivesIO", DisableParallelization = true)]
-    public class PrimitivesIOCollection { }
-
-    [Collection("PrimitivesIO")]
     public class PrimitivesIOTests : IDisposable
     {
         static readonly Point3d C = new Point3d(1.5, -2.0, 3.25);

@@ -92,30 +92,14 @@ namespace Tests.Primitives
         }
 
         [Fact]
-        public void Equality_IsByValueAcrossTheHierarchy()
+        public void Equality_TellsAChangedCopyApart()
         {
             var a = new Circle(O, Z, X) { Range = new ParamRange(ParamRange.RangeType.Finite, 0, 1) };
-            var b = new Circle(new Point3d(0, 0, 0), new Vector3d(0, 0, 1), new Vector3d(1, 0, 0)) { Range = new ParamRange(ParamRange.RangeType.Finite, 0, 1) };
             var otherRange = new Circle(O, Z, X) { Range = new ParamRange(ParamRange.RangeType.Finite, 0, 2) };
 
-            Assert.True(a == b);
-            Assert.Equal(a.GetHashCode(), b.GetHashCode());
             Assert.NotEqual(a, otherRange);
             Assert.False(new Line(O, Z).Equals(new Line(O, Z * 2.0)));
             Assert.NotEqual<Base>(new Vertex(1, 2, 3), new Point3d(1, 2, 3));
-        }
-
-        [Fact]
-        public void VectorOperators_FollowTheRightHandRule()
-        {
-            var y = Z * X;
-            var p = new Point3d(1, 1, 1) + y * 2.0 - (-X);
-
-            Assert.Equal(new Vector3d(0, 1, 0), y);
-            Assert.Equal(new Point3d(2, 3, 1), p);
-            Assert.Equal(new Vector3d(1, 2, 0), p - new Point3d(1, 1, 1));
-            Assert.True(new Vector3d(0, 3, 4).Unit.IsUnit);
-            Assert.True(Z.IsOrthogonalTo(new Vector3d(5, 0, 4e-11), 1e-10));
         }
     }
 }

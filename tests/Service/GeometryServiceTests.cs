@@ -2,6 +2,7 @@ using Autodesk.DataExchange.Geometry.Proto;
 using Autodesk.GeometryUtilitiesService.Grpc;
 using Google.Protobuf;
 using Grpc.Core;
+using Grpc.Core.Interceptors;
 using Grpc.Net.Client;
 using Grpc.Net.Client.Web;
 using StandIn.Formats;
@@ -45,15 +46,23 @@ public sealed class GeometryServiceFixture : IDisposable
             HttpHandler = new GrpcWebHandler(GrpcWebMode.GrpcWeb, new HttpClientHandler()) { HttpVersion = new Version(1, 1) },
             MaxReceiveMessageSize = null
         });
-        var client = new Client(channel);
-        // The port is printed before the host binds it.
-        for (var i = 0; ; i++)
-        {
-            try { client.Ping(new PingRequest()); break; }
-            catch (RpcException) when (i < 50) { Thread.Sleep(100); }
-            catch { service.Dispose(); throw; }
-        }
-        return (service, client);
+        try { service.WaitUntilBound(); }
+        catch { service.Dispose(); throw; }
+        return (service, new Client(channel.Intercept(new Deadline())));
+    }
+
+    /// <summary>Gives each call a deadline of 60 s, so a stuck call fails instead of holding the run.</summary>
+    sealed class Deadline : Interceptor
+    {
+        public override TResponse BlockingUnaryCall<TRequest, TResponse>(TRequest request, ClientInterceptorContext<TRequest, TResponse> context,
+            BlockingUnaryCallContinuation<TRequest, TResponse> continuation) => continuation(request, In60s(context));
+
+        public override AsyncUnaryCall<TResponse> AsyncUnaryCall<TRequest, TResponse>(TRequest request, ClientInterceptorContext<TRequest, TResponse> context,
+            AsyncUnaryCallContinuation<TRequest, TResponse> continuation) => continuation(request, In60s(context));
+
+        static ClientInterceptorContext<TRequest, TResponse> In60s<TRequest, TResponse>(ClientInterceptorContext<TRequest, TResponse> context)
+            where TRequest : class where TResponse : class =>
+            new(context.Method, context.Host, context.Options.WithDeadline(DateTime.UtcNow.AddSeconds(60)));
     }
 
     public string InFolder(string name) => Path.Combine(Folder, name);
@@ -75,7 +84,6 @@ public sealed class GeometryServiceFixture : IDisposable
     }
 }
 
-[Collection("DesignTranslatorExchangeFolder")]
 public class GeometryServiceTests : IClassFixture<GeometryServiceFixture>
 {
     readonly GeometryServiceFixture _f;
@@ -261,16 +269,15 @@ public class GeometryServiceTests : IClassFixture<GeometryServiceFixture>
                 TargetFormat = DataFormat.Obj
             } } }
         });
-        for (var i = 0; i < 200 && !HasChildProcess(_f.Service.Process.Id); i++) await Task.Delay(50);
+        Assert.True(SpinWait.SpinUntil(() => ServiceProcess.HasChildProcess(_f.Service.Process.Id), 10000));
+        // The child shows up a moment before ProcessManager tracks it.
+        await Task.Delay(300);
 
         Assert.True(_client.CancelTranslation(new CancelTranslationRequest()).Acknowledged);
         var response = await call.ResponseAsync.WaitAsync(TimeSpan.FromSeconds(30));
         Assert.False(response.Success);
         Assert.Empty(response.Results);
     }
-
-    static bool HasChildProcess(int pid) =>
-        Directory.GetDirectories($"/proc/{pid}/task").Any(task => File.ReadAllText(Path.Combine(task, "children")).Trim().Length > 0);
 
     [Fact]
     public void AMissingMeshFileIsAnsweredAsNotFound()

@@ -5,13 +5,6 @@ using Xunit;
 
 namespace Tests;
 
-/// <summary>
-/// Runs alone: ProcessManager.CancelAll stops every translation running at the time.
-/// </summary>
-[CollectionDefinition(nameof(TranslatorTests), DisableParallelization = true)]
-public class TranslatorProcesses { }
-
-[Collection(nameof(TranslatorTests))]
 public class TranslatorTests : IDisposable
 {
     readonly string dir = Directory.CreateTempSubdirectory("translator").FullName;
@@ -95,12 +88,12 @@ public class TranslatorTests : IDisposable
     public void CancelAllStopsAWaitingTranslation()
     {
         var run = Task.Run(() => Waiting().Run(true));
-        while (!run.IsCompleted)
+        for (var i = 0; i < 150 && !run.IsCompleted; i++)
         {
             Thread.Sleep(200);
             ProcessManager.CancelAll();
         }
-        Assert.IsType<TranslationException>(run.Exception.InnerException);
+        Assert.IsType<TranslationException>(run.Exception?.InnerException);
     }
 
     [Fact]
