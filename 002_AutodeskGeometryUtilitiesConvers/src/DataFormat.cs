@@ -63,8 +63,6 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
                 case DataFormat.SMB: return ".smb";
                 case DataFormat.TTMESH: return ".ttmesh";
                 case DataFormat.MULTI: return ".json";
-                case DataFormat.MeshBin: return ".meshbin";
-                case DataFormat.FBX: return ".fbx";
                 default: return string.Empty;
             }
         }
@@ -87,8 +85,6 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
                 case ".smb": return DataFormat.SMB;
                 case ".ttmesh": return DataFormat.TTMESH;
                 case ".json": return DataFormat.MULTI;
-                case ".meshbin": return DataFormat.MeshBin;
-                case ".fbx": return DataFormat.FBX;
                 default: return DataFormat.Unknown;
             }
         }

@@ -14,7 +14,8 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
         }
 
         /// <summary>
-        /// Every target starts as Incomplete until its status is set internally.
+        /// A target starts as Incomplete (a FileTargetSpec as Succeeded) until its status is set
+        /// internally.
         /// </summary>
         public ConversionStatus Status { get; internal set; } = ConversionStatus.Incomplete;
 

@@ -25,7 +25,6 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI
 		/// value.
 		/// </summary>
 		public static Vector3d XAxis { get { return new Vector3d(1.0, 0.0, 0.0); } }
-		public static Vector3d YAxis { get { return new Vector3d(0.0, 1.0, 0.0); } }
 		public static Vector3d ZAxis { get { return new Vector3d(0.0, 0.0, 1.0); } }
 
 		public double Magnitude { get { return System.Math.Sqrt(X * X + Y * Y + Z * Z); } }

@@ -86,15 +86,6 @@ namespace Autodesk.DesignTranslator
     }
 
     /// <summary>
-    /// Producer options for SVF files.
-    /// </summary>
-    public class SVFProducerOptions : FileProducerOptions
-    {
-        public SVFProducerOptions() : base(FormatType.SVF) { }
-        public SVFProducerOptions(List<Source> sources) : this() { Sources = sources; }
-    }
-
-    /// <summary>
     /// Producer options for SAT, SAB, SMT and SMB files.
     /// </summary>
     public class SATProducerOptions : FileProducerOptions

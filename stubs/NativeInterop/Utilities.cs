@@ -35,11 +35,6 @@ namespace Autodesk.NativeInterop
             {
                 case ".ttmesh":
                     return FormatType.TTMESH;
-                case ".sat":
-                case ".sab":
-                case ".smt":
-                case ".smb":
-                    return FormatType.SAT;
                 default:
                     return FormatType.Unknown;
             }

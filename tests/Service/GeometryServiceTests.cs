@@ -175,6 +175,8 @@ public class GeometryServiceTests : IClassFixture<GeometryServiceFixture>
         var file = response.Results[1];
         Assert.True(file.Success, file.ErrorMessage);
         Assert.Equal(Path.Combine(output, "two.ttmesh"), file.OutputPath);
+        Assert.Equal(2, file.BodyInfoList.Count);
+        Assert.NotEmpty(file.BodyInfoListFromTarget);
     }
 
     [Fact]

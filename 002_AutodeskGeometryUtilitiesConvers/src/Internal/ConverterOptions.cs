@@ -40,7 +40,6 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                 case DataFormat.STEP: producer = new STEPProducerOptions(sources); break;
                 case DataFormat.IFC: producer = new IFCProducerOptions(sources); break;
                 case DataFormat.OBJ: producer = new OBJProducerOptions(sources); break;
-                case DataFormat.SVF: producer = new SVFProducerOptions(sources); break;
                 case DataFormat.SMB: producer = new SATProducerOptions(sources); break;
                 case DataFormat.TTMESH: producer = new TTMESHProducerOptions(sources); break;
                 case DataFormat.MULTI: producer = new MULTIProducerOptions(sources); break;

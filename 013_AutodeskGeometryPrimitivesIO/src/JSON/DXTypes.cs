@@ -46,11 +46,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON
             public static TypeId Ellipse => typesMap[Schema].Ellipse;
             public static TypeId EllipticalCone => typesMap[Schema].EllipticalCone;
             public static TypeId EllipticalCylinder => typesMap[Schema].EllipticalCylinder;
-            public static TypeId FdxAccHost => typesMap[Schema].FdxAccHost;
-            public static TypeId FdxExchangeContainer => typesMap[Schema].FdxExchangeContainer;
             public static TypeId Float64 => typesMap[Schema].Float64;
-            public static TypeId Geometry => typesMap[Schema].Geometry;
-            public static TypeId GeometryAsset => typesMap[Schema].GeometryAsset;
             public static TypeId GeometryComponent => typesMap[Schema].GeometryComponent;
             public static TypeId GeometryContainer => typesMap[Schema].GeometryContainer;
             public static TypeId GeometryData => typesMap[Schema].GeometryData;

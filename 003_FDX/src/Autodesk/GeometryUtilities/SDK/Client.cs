@@ -49,7 +49,24 @@ namespace Autodesk.GeometryUtilities.SDK
         /// </summary>
         public IEnumerable<BodyInfo> GetSourceFileInfo(string path)
         {
-            return _client.SourceBodyInfo(new FileSourceSpec { Path = path })
+            return BodiesOf(new FileSourceSpec { Path = path });
+        }
+
+        private List<BodyInfo> TryBodiesOf(FileSourceSpec spec)
+        {
+            try
+            {
+                return BodiesOf(spec);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private List<BodyInfo> BodiesOf(FileSourceSpec spec)
+        {
+            return _client.SourceBodyInfo(spec)
                 .Select(body => new BodyInfo
                 {
                     BodyId = body.BodyId,
@@ -99,6 +116,13 @@ namespace Autodesk.GeometryUtilities.SDK
                 if (target is FileTargetSpec file)
                 {
                     asset.OutputPath = file.Path;
+                    if (asset.IsSuccessfullyTranslated)
+                    {
+                        // The bodies of the source (read by the run) and of the output file; a
+                        // file the translator can't read leaves its list null.
+                        asset.BodyInfoList = specs[i].Source is FileSourceSpec source ? TryBodiesOf(source) : null;
+                        asset.BodyInfoListFromTarget = TryBodiesOf(new FileSourceSpec { Path = file.Path });
+                    }
                 }
                 else if (target is GeometryTargetSpec geometry && geometry.GeometryData is Mesh read && asset.Geometry is Mesh given)
                 {

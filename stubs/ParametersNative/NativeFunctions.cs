@@ -80,7 +80,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// The native library of the engine and runtime; it is not on this machine.
     /// </summary>
-    const string NativeLibrary = "ForgeParametersNative";
+    const string NativeLibrary = "ParametersNative";
 
     // The runtime's globals: module and lock counters, flags, start-up progress, exit lists.
     internal static int ActiveCount, InitCount, ExitCode, gwb;
