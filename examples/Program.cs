@@ -4,9 +4,8 @@ switch (args.FirstOrDefault())
     case "parameters": Examples.ParametersExample.Run(); break;
     case "dataexchange": Examples.DataExchangeExample.Run(); break;
     case "toolkit": Examples.ToolkitExample.Run(); break;
-    case "primitives": Examples.PrimitivesExample.Run(); break;
     default:
-        Console.WriteLine("usage: dotnet run --project examples -- <example>");
+        Console.WriteLine("usage: dotnet run --project examples -- parameters|dataexchange|toolkit");
         return 1;
 }
 return 0;
