@@ -51,12 +51,15 @@ public sealed class TtMeshFile
         }
     }
 
-    public static TtMeshFile Read(string path)
+    public static TtMeshFile Read(string path) => Read(File.OpenRead(path), path);
+
+    /// <summary>Reads the layout from a stream, which it closes; name says where it came from.</summary>
+    public static TtMeshFile Read(Stream stream, string name)
     {
-        using var reader = new BinaryReader(File.OpenRead(path), Encoding.UTF8);
+        using var reader = new BinaryReader(stream, Encoding.UTF8);
         if (reader.BaseStream.Length < 8 || reader.ReadUInt32() != Magic || reader.ReadUInt32() != 1)
         {
-            throw new InvalidDataException($"{path} is not a .ttmesh file of this program's stand-ins.");
+            throw new InvalidDataException($"{name} is not a .ttmesh file of this program's stand-ins.");
         }
         var mesh = new TtMeshFile { Id = reader.ReadString(), MeshColor = ReadColor(reader) };
         var vertexCount = reader.ReadInt32();

@@ -87,7 +87,7 @@ namespace Autodesk.NativeInterop
             }
             if ((input == "ttmesh" || input == "ttmesh10") && isMeshOutput)
             {
-                var mesh = ReadTtMesh(data, name);
+                var mesh = TtMeshFile.Read(new MemoryStream(data), name);
                 string meshId = (string)request.Output["mesh-id"] ?? Guid.NewGuid().ToString();
                 bool anyColor = mesh.MeshColor != null || mesh.Faces.Any(f => f.Color != null);
                 bool wantColor = (bool?)request.Output["want-colors-for-polygon"] ?? anyColor;
@@ -145,25 +145,6 @@ namespace Autodesk.NativeInterop
                 return buffer.AsSpan(0, size).ToArray();
             }
             return buffer;
-        }
-
-        private static TtMeshFile ReadTtMesh(byte[] data, string name)
-        {
-            // The layout is read from a file, so a buffer takes a short way through a temporary one.
-            string path = Path.GetTempFileName();
-            try
-            {
-                File.WriteAllBytes(path, data);
-                return TtMeshFile.Read(path);
-            }
-            catch (InvalidDataException)
-            {
-                throw new InvalidDataException($"{name} is not a .ttmesh file of this program's stand-ins.");
-            }
-            finally
-            {
-                File.Delete(path);
-            }
         }
 
         /// <summary>
