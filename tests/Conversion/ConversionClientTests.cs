@@ -104,6 +104,18 @@ namespace Tests.Conversion
         }
 
         [Fact]
+        public void ObjQuadToMeshAsTwoTriangles()
+        {
+            var path = Path.Combine(_dir, "quad.obj");
+            File.WriteAllText(path, "v 0 0 0\nv 2 0 0\nv 2 1 0\nv 0 1 0\nf 1 2 3 4\n");
+
+            var mesh = (Mesh)((GeometryTargetSpec)ConvertOne(new FileSourceSpec { Path = path }, DataFormat.Mesh)).GeometryData;
+
+            // Before the translator fanned polygons, the .ttmesh kept the quad and only [0,1,2] came back.
+            Assert.Equal(new[] { "0,1,2", "0,2,3" }, mesh.Faces.Select(f => string.Join(",", f.Corners)));
+        }
+
+        [Fact]
         public void TtmeshFileToMesh()
         {
             var path = Path.Combine(_dir, "tri.ttmesh");
