@@ -164,8 +164,6 @@ namespace Autodesk.DesignTranslator
                     report = null;
                     return false;
                 }
-                // Waits for the end of the redirected output too.
-                process.WaitForExit();
                 if (process.ExitCode != 0)
                 {
                     throw new TranslationException($"Translator program ended with exit code {process.ExitCode}; it failed or was cancelled.");
