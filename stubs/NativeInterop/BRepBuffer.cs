@@ -21,12 +21,12 @@ namespace Autodesk.NativeInterop
         /// <summary>
         /// The v1 payloads of a buffer: itself for v1, the bodies it holds for v2.
         /// </summary>
-        public static List<byte[]> SplitBodies(byte[] data, int length)
+        public static List<byte[]> SplitBodies(byte[] data)
         {
-            uint version = ReadHeader(data, length);
+            uint version = ReadHeader(data);
             if (version == 1)
             {
-                return new List<byte[]> { data.AsSpan(0, length).ToArray() };
+                return new List<byte[]> { data };
             }
             if (version != 2)
             {
@@ -39,7 +39,7 @@ namespace Autodesk.NativeInterop
             {
                 int size = checked((int)BitConverter.ToUInt64(data, position));
                 position += 8;
-                if (size > length - position)
+                if (size > data.Length - position)
                 {
                     throw new InvalidDataException("BREP buffer is truncated.");
                 }
@@ -54,7 +54,7 @@ namespace Autodesk.NativeInterop
         /// </summary>
         public static List<double[]> ReadVertices(byte[] body)
         {
-            if (ReadHeader(body, body.Length) != 1)
+            if (ReadHeader(body) != 1)
             {
                 throw new InvalidDataException("Body is not a BREP v1 payload.");
             }
@@ -77,9 +77,9 @@ namespace Autodesk.NativeInterop
             return vertices;
         }
 
-        private static uint ReadHeader(byte[] data, int length)
+        private static uint ReadHeader(byte[] data)
         {
-            if (length < 32 || !data.AsSpan(0, 4).SequenceEqual(Magic))
+            if (data.Length < 32 || !data.AsSpan(0, 4).SequenceEqual(Magic))
             {
                 throw new InvalidDataException("Input buffer is not a BREP buffer.");
             }

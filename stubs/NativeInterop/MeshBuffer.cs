@@ -18,13 +18,13 @@ namespace Autodesk.NativeInterop
     {
         private static readonly byte[] Magic = Encoding.ASCII.GetBytes("MESH");
 
-        public static TtMeshFile Read(byte[] data, int length)
+        public static TtMeshFile Read(byte[] data)
         {
-            if (length < 32 || !data.AsSpan(0, 4).SequenceEqual(Magic) || BitConverter.ToUInt32(data, 4) != 1)
+            if (data.Length < 32 || !data.AsSpan(0, 4).SequenceEqual(Magic) || BitConverter.ToUInt32(data, 4) != 1)
             {
                 throw new InvalidDataException("Input buffer is not a MESH v1 buffer.");
             }
-            using var reader = new BinaryReader(new MemoryStream(data, 0, length));
+            using var reader = new BinaryReader(new MemoryStream(data));
             reader.BaseStream.Position = 8;
             int idLength = reader.ReadInt32();
             int vertexCount = reader.ReadInt32();

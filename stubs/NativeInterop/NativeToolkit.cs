@@ -79,7 +79,7 @@ namespace Autodesk.NativeInterop
 
             if (isMeshInput && output == "ttmesh")
             {
-                var mesh = MeshBuffer.Read(data, data.Length);
+                var mesh = MeshBuffer.Read(data);
                 string fileName = (string)source["output-file-name"] ?? (string)request.Output["file-name"] ?? name + ".ttmesh";
                 string path = Path.Combine((string)request.Output["output-folder"], fileName);
                 mesh.Write(path);
@@ -98,7 +98,7 @@ namespace Autodesk.NativeInterop
             }
             if (input == "brepapi" && output == "sat")
             {
-                var file = new AsmFile { Bodies = BRepBuffer.SplitBodies(data, data.Length) };
+                var file = new AsmFile { Bodies = BRepBuffer.SplitBodies(data) };
                 string path = (string)request.Output["file-path"];
                 file.Write(path, (bool?)request.Output["is-text"] == true);
                 return new JObject { ["outputFile"] = path };
@@ -117,7 +117,7 @@ namespace Autodesk.NativeInterop
             }
             if ((input == "brepapi" || input == "sat") && output == "boundingbox")
             {
-                var bodies = input == "sat" ? AsmFile.Read(data, name).Bodies : BRepBuffer.SplitBodies(data, data.Length);
+                var bodies = input == "sat" ? AsmFile.Read(data, name).Bodies : BRepBuffer.SplitBodies(data);
                 return new JObject { ["boundingBox"] = BoundingBox(bodies, (string)request.Output["boundingbox-type"]) };
             }
             if ((input == "brepapi" || input == "sat") && isMeshOutput)
