@@ -553,14 +553,12 @@ namespace Autodesk.GeometryUtilities.BRepAPI
         {
             // A null curve and a curve of none of the known types are both written as tag 0 alone,
             // which the reader reads back as a null curve.
-            if (curve == null || GetCurveType(curve) == CurveType.Unknown)
-            {
-                bytes[position++] = (byte)CurveType.Unknown;
-                return;
-            }
-
             var type = GetCurveType(curve);
             bytes[position++] = (byte)type;
+            if (type == CurveType.Unknown)
+            {
+                return;
+            }
 
             WriteParamRange(bytes, ref position, curve.Range);
 
@@ -620,14 +618,12 @@ namespace Autodesk.GeometryUtilities.BRepAPI
         private static void WriteSurface(byte[] bytes, ref int position, Surface? surface)
         {
             // As for curves, an unknown surface type is written as tag 0 alone.
-            if (surface == null || GetSurfaceType(surface) == SurfaceType.Unknown)
-            {
-                bytes[position++] = (byte)SurfaceType.Unknown;
-                return;
-            }
-
             var type = GetSurfaceType(surface);
             bytes[position++] = (byte)type;
+            if (type == SurfaceType.Unknown)
+            {
+                return;
+            }
 
             WriteParamRange(bytes, ref position, surface.URange);
             WriteParamRange(bytes, ref position, surface.VRange);

@@ -420,7 +420,7 @@ namespace Autodesk.GeometryUtilities.BRepAPI
                 case BRepSaveFormat.SMB: fileName += ".smb"; break;
                 case BRepSaveFormat.SAT: fileName += ".sat"; break;
                 case BRepSaveFormat.SAB: fileName += ".sab"; break;
-                default: fileName = isSMT ? fileName + ".smt" : fileName + ".smb"; break;
+                default: fileName += ".smb"; break;
             }
 
             string fullPath = Path.Combine(options.OutputDirectory, fileName);
