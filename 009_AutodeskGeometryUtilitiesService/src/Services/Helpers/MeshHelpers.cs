@@ -121,10 +121,10 @@ namespace Autodesk.GeometryUtilitiesService.Services.Helpers
             if (mesh.MeshColor != null)
             {
                 md.HasColor = true;
-                md.ColorR = mesh.MeshColor.Red / 255.0;
-                md.ColorG = mesh.MeshColor.Green / 255.0;
-                md.ColorB = mesh.MeshColor.Blue / 255.0;
-                md.ColorA = mesh.MeshColor.Alpha / 255.0;
+                md.ColorR = mesh.MeshColor.FractionalRed;
+                md.ColorG = mesh.MeshColor.FractionalGreen;
+                md.ColorB = mesh.MeshColor.FractionalBlue;
+                md.ColorA = mesh.MeshColor.FractionalAlpha;
             }
             return md;
         }
