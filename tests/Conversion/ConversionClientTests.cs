@@ -132,9 +132,7 @@ namespace Tests.Conversion
         {
             var folder = Directory.CreateDirectory(Path.Combine(_dir, "exchanges")).FullName;
             File.Copy(TwoObjectObj(), Path.Combine(folder, "ex1.obj"));
-            var previous = Environment.GetEnvironmentVariable("DESIGNTRANSLATOR_EXCHANGE_FOLDER");
-            Environment.SetEnvironmentVariable("DESIGNTRANSLATOR_EXCHANGE_FOLDER", folder);
-            try
+            using (new EnvironmentScope(("DESIGNTRANSLATOR_EXCHANGE_FOLDER", folder)))
             {
                 var exchange = new ExchangeConversionSpec
                 {
@@ -147,7 +145,6 @@ namespace Tests.Conversion
                 Assert.Equal(ConversionStatus.Succeeded, target.Status);
                 Assert.True(File.Exists(Path.Combine(Out, "ex1.obj")));
             }
-            finally { Environment.SetEnvironmentVariable("DESIGNTRANSLATOR_EXCHANGE_FOLDER", previous); }
         }
 
         [Fact]

@@ -118,24 +118,15 @@ public class ExchangeModelTests
     [InlineData(ProjectType.Other, "US", "https://other.host.test")]
     public async Task CopyExchangeLinkPutsTheLinkOfTheProjectTypeOnTheClipboard(ProjectType projectType, string region, string link)
     {
-        var hosts = new Dictionary<string, string>
-        {
-            ["DXWebHost_ACC"] = "https://acc.host.test",
-            ["DXWebHost_FusionTeam"] = "https://team.test",
-            ["DXWebHost_FusionTeam_EMEA"] = "https://emea.team.test",
-            ["DXWebHost_Other"] = "https://other.host.test",
-        };
-        var previous = hosts.Keys.ToDictionary(name => name, Environment.GetEnvironmentVariable);
-        foreach (var (name, value) in hosts) Environment.SetEnvironmentVariable(name, value);
-        try
+        using (new EnvironmentScope(
+            ("DXWebHost_ACC", "https://acc.host.test"),
+            ("DXWebHost_FusionTeam", "https://team.test"),
+            ("DXWebHost_FusionTeam_EMEA", "https://emea.team.test"),
+            ("DXWebHost_Other", "https://other.host.test")))
         {
             await model.CopyExchangeLinkAsync(new ExchangeItem { ProjectType = projectType, HubRegion = region, ProjectURN = "b.project1", FolderURN = "folder1", FileURN = "file1" });
 
             Assert.Equal(link, System.Windows.Clipboard.GetText());
-        }
-        finally
-        {
-            foreach (var (name, value) in previous) Environment.SetEnvironmentVariable(name, value);
         }
     }
 

@@ -31,10 +31,10 @@ public sealed class GeometryServiceFixture : IDisposable
         Directory.CreateDirectory(Path.Combine(Folder, "exchanges"));
         File.WriteAllText(Path.Combine(Folder, "exchanges", ExchangeId + ".obj"), TwoObjects);
         // The service takes the setting at its start; the test process gets its own back.
-        var previous = Environment.GetEnvironmentVariable("DESIGNTRANSLATOR_EXCHANGE_FOLDER");
-        Environment.SetEnvironmentVariable("DESIGNTRANSLATOR_EXCHANGE_FOLDER", Path.Combine(Folder, "exchanges"));
-        try { (Service, Client) = Start(); }
-        finally { Environment.SetEnvironmentVariable("DESIGNTRANSLATOR_EXCHANGE_FOLDER", previous); }
+        using (new EnvironmentScope(("DESIGNTRANSLATOR_EXCHANGE_FOLDER", Path.Combine(Folder, "exchanges"))))
+        {
+            (Service, Client) = Start();
+        }
     }
 
     public static (ServiceProcess, Client) Start()
