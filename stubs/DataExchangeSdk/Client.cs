@@ -63,8 +63,8 @@ namespace Autodesk.DataExchange
     public class Client : Interface.IClient
     {
         private readonly object sync = new object();
-        private readonly Dictionary<string, ExchangeDetails> exchanges = new Dictionary<string, ExchangeDetails>();
-        private readonly Dictionary<string, HostingProvider> hosts = new Dictionary<string, HostingProvider>();
+        /// <summary>Each exchange by its id, with the host that stores its file.</summary>
+        private readonly Dictionary<string, (ExchangeDetails Details, HostingProvider Host)> exchanges = new Dictionary<string, (ExchangeDetails, HostingProvider)>();
         private readonly EventsController eventsController = new EventsController();
 
         public Client(SDKOptions sdkOptions)
@@ -80,11 +80,11 @@ namespace Autodesk.DataExchange
         {
             lock (sync)
             {
-                if (!exchanges.TryGetValue(exchangeIdentifier.ExchangeId, out var details))
+                if (!exchanges.TryGetValue(exchangeIdentifier.ExchangeId, out var exchange))
                 {
                     return Task.FromResult(Result<ExchangeDetails>.Fail($"Exchange {exchangeIdentifier.ExchangeId} not found."));
                 }
-                var host = hosts[details.ExchangeID];
+                var (details, host) = exchange;
                 var copy = details.Copy();
                 copy.FileVersionId = host.GetFileVersionId(details.FileURN);
                 copy.LastModifiedTime = host.GetLastModifiedTime(details.FileURN);
@@ -124,8 +124,7 @@ namespace Autodesk.DataExchange
             };
             lock (sync)
             {
-                exchanges[details.ExchangeID] = details;
-                hosts[details.ExchangeID] = host;
+                exchanges[details.ExchangeID] = (details, host);
             }
             return GetExchangeDetailsAsync(new DataExchangeIdentifier { CollectionId = details.CollectionID, ExchangeId = details.ExchangeID, HubId = details.HubId });
         }
@@ -137,14 +136,13 @@ namespace Autodesk.DataExchange
         {
             lock (sync)
             {
-                var details = exchanges.Values.FirstOrDefault(e => e.FileURN == fileUrn);
+                var (details, host) = exchanges.Values.FirstOrDefault(e => e.Details.FileURN == fileUrn);
                 if (details == null)
                 {
                     return Task.FromResult(Result<bool>.Fail($"No exchange in file {fileUrn}."));
                 }
                 exchanges.Remove(details.ExchangeID);
-                hosts[details.ExchangeID].HideFile(fileUrn);
-                hosts.Remove(details.ExchangeID);
+                host.HideFile(fileUrn);
                 return Task.FromResult(Result<bool>.Ok(true));
             }
         }
@@ -158,8 +156,8 @@ namespace Autodesk.DataExchange
             int version;
             lock (sync)
             {
-                var details = exchanges[exchangeIdentifier.ExchangeId];
-                version = hosts[details.ExchangeID].AddFileVersion(details.FileURN);
+                var (details, host) = exchanges[exchangeIdentifier.ExchangeId];
+                version = host.AddFileVersion(details.FileURN);
             }
             eventsController.RaiseExchangeModified();
             return version;
