@@ -52,36 +52,28 @@ namespace Tests.Primitives
             Assert.Throws<ArgumentException>(() => Factory.CreateMatrix3d(new double[3, 3]));
         }
 
-        static readonly Dictionary<string, Func<Geometry>> Shapes = new Dictionary<string, Func<Geometry>>
+        static readonly Dictionary<string, (Func<Geometry> Make, bool Valid)> Shapes = new Dictionary<string, (Func<Geometry>, bool)>
         {
-            ["line"] = () => new Line(O, new Vector3d(0, 0, 1e-3)),
-            ["line, null direction"] = () => new Line(O, new Vector3d(0, 0, 1e-7)),
-            ["helix"] = () => new Helix(O, Z, new Point3d(1, 0, 0), 0.0, 0.5, 0.0),
-            ["helix, no turns"] = () => new Helix(O, Z, new Point3d(1, 0, 0), 1.0, 0.0, 0.0),
-            ["helix, NaN taper"] = () => new Helix(O, Z, new Point3d(1, 0, 0), 1.0, 1.0, double.NaN),
-            ["elliptical cone, ratio 1, angle PI/2"] = () => new EllipticalCone(O, Z, X, 1.0, Math.PI / 2, 1.0),
-            ["elliptical cone, tilted radius"] = () => new EllipticalCone(O, Z, new Vector3d(1, 0, 0.01), 0.5, 0.1, 1.0),
-            ["elliptical cone, angle above PI/2"] = () => new EllipticalCone(O, Z, X, 0.5, 1.6, 1.0),
-            ["elliptical cylinder"] = () => new EllipticalCylinder(O, new Vector3d(0, 0, 7), new Vector3d(3, 0, 0), 0.25, 2.0),
-            ["elliptical cylinder, ratio above 1"] = () => new EllipticalCylinder(O, Z, X, 1.5, 1.0),
-            ["elliptical cylinder, zero scale"] = () => new EllipticalCylinder(O, Z, X, 0.5, 1e-12),
+            ["line"] = (() => new Line(O, new Vector3d(0, 0, 1e-3)), true),
+            ["line, null direction"] = (() => new Line(O, new Vector3d(0, 0, 1e-7)), false),
+            ["helix"] = (() => new Helix(O, Z, new Point3d(1, 0, 0), 0.0, 0.5, 0.0), true),
+            ["helix, no turns"] = (() => new Helix(O, Z, new Point3d(1, 0, 0), 1.0, 0.0, 0.0), false),
+            ["helix, NaN taper"] = (() => new Helix(O, Z, new Point3d(1, 0, 0), 1.0, 1.0, double.NaN), false),
+            ["elliptical cone, ratio 1, angle PI/2"] = (() => new EllipticalCone(O, Z, X, 1.0, Math.PI / 2, 1.0), true),
+            ["elliptical cone, tilted radius"] = (() => new EllipticalCone(O, Z, new Vector3d(1, 0, 0.01), 0.5, 0.1, 1.0), false),
+            ["elliptical cone, angle above PI/2"] = (() => new EllipticalCone(O, Z, X, 0.5, 1.6, 1.0), false),
+            ["elliptical cylinder"] = (() => new EllipticalCylinder(O, new Vector3d(0, 0, 7), new Vector3d(3, 0, 0), 0.25, 2.0), true),
+            ["elliptical cylinder, ratio above 1"] = (() => new EllipticalCylinder(O, Z, X, 1.5, 1.0), false),
+            ["elliptical cylinder, zero scale"] = (() => new EllipticalCylinder(O, Z, X, 0.5, 1e-12), false),
         };
 
+        public static IEnumerable<object[]> ShapeCases() => Shapes.Select(s => new object[] { s.Key, s.Value.Valid });
+
         [Theory]
-        [InlineData("line", true)]
-        [InlineData("line, null direction", false)]
-        [InlineData("helix", true)]
-        [InlineData("helix, no turns", false)]
-        [InlineData("helix, NaN taper", false)]
-        [InlineData("elliptical cone, ratio 1, angle PI/2", true)]
-        [InlineData("elliptical cone, tilted radius", false)]
-        [InlineData("elliptical cone, angle above PI/2", false)]
-        [InlineData("elliptical cylinder", true)]
-        [InlineData("elliptical cylinder, ratio above 1", false)]
-        [InlineData("elliptical cylinder, zero scale", false)]
+        [MemberData(nameof(ShapeCases))]
         public void Validate_AcceptsGoodAndRejectsBadShapes(string shape, bool valid)
         {
-            var geometry = Shapes[shape]();
+            var geometry = Shapes[shape].Make();
 
             var error = Record.Exception(geometry.Validate);
 
