@@ -568,7 +568,7 @@ namespace Autodesk.DataExchange.BaseModels
             }
             catch (Exception ex)
             {
-                _sDKOptions.Logger.Warning(ex.Message, nameof(ExchangeCreationStartedEventHandler));
+                _sDKOptions?.Logger?.Warning(ex.Message, nameof(ExchangeCreationStartedEventHandler));
             }
         }
         async void ExchangeCreatedEventHandler(object sender, AfterCreateExchangeEventArgs afterCreateExchangeEventArgs)
@@ -593,7 +593,7 @@ namespace Autodesk.DataExchange.BaseModels
             }
             catch (Exception ex)
             {
-                _sDKOptions.Logger.Warning(ex.Message, nameof(ExchangeCreatedEventHandler));
+                _sDKOptions?.Logger?.Warning(ex.Message, nameof(ExchangeCreatedEventHandler));
             }
         }
 

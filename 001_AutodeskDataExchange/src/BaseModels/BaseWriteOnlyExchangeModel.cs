@@ -95,7 +95,7 @@ namespace Autodesk.DataExchange.BaseModels
             }
             catch (Exception ex)
             {
-                _sDKOptions.Logger.Warning(ex.Message, nameof(ExchangeCreationStarted));
+                _sDKOptions?.Logger?.Warning(ex.Message, nameof(ExchangeCreationStarted));
             }
         }
 
@@ -125,7 +125,7 @@ namespace Autodesk.DataExchange.BaseModels
             }
             catch (Exception ex)
             {
-                _sDKOptions.Logger.Warning(ex.Message, nameof(AfterExchangeCreatedEventHandler));
+                _sDKOptions?.Logger?.Warning(ex.Message, nameof(AfterExchangeCreatedEventHandler));
             }
         }
 
