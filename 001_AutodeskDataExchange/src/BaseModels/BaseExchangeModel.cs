@@ -527,7 +527,17 @@ namespace Autodesk.DataExchange.BaseModels
 
         internal void SetWriter(IExchangeWriter writer)
         {
+            if (this.writer != null)
+            {
+                this.writer.BeforeCreateExchange -= ExchangeCreationStartedEventHandler;
+                this.writer.AfterCreateExchange -= ExchangeCreatedEventHandler;
+            }
             this.writer = writer;
+            if (writer != null)
+            {
+                writer.BeforeCreateExchange += ExchangeCreationStartedEventHandler;
+                writer.AfterCreateExchange += ExchangeCreatedEventHandler;
+            }
         }
 
 

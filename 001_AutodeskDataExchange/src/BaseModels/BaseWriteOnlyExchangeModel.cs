@@ -28,7 +28,19 @@ namespace Autodesk.DataExchange.BaseModels
         /// <param name="writer"></param>
         internal void SetWriter(ExchangeCore.Interface.IExchangeWriter writer)
         {
+            if (this.writer != null)
+            {
+                this.writer.BeforeCreateExchange -= ExchangeCreationStarted;
+                this.writer.AfterCreateExchange -= AfterExchangeCreatedEventHandler;
+            }
             this.writer = writer;
+            if (writer != null)
+            {
+                writer.BeforeCreateExchange -= ExchangeCreationStarted;
+                writer.BeforeCreateExchange += ExchangeCreationStarted;
+                writer.AfterCreateExchange -= AfterExchangeCreatedEventHandler;
+                writer.AfterCreateExchange += AfterExchangeCreatedEventHandler;
+            }
         }
 
         /// <summary>
@@ -138,9 +150,8 @@ namespace Autodesk.DataExchange.BaseModels
 
         public BaseWriteOnlyExchangeModel(IClient client) : base(client)
         {
-            // A default writer is built here. SetWriter can later replace it, but the handlers are
-            // attached only to this instance, so a writer set afterwards does not forward creation
-            // notices to this model's events.
+            // A default writer is built here. SetWriter can later replace it, moving the handlers
+            // from this instance to the new writer so creation notices still reach this model's events.
             writer = new ExchangeWriter(client) { RequestBuilder = GetExchangeRequest };
             // Removing each handler before adding it keeps it from being attached twice, so each
             // subscriber is notified only once per creation.
@@ -164,7 +175,7 @@ namespace Autodesk.DataExchange.BaseModels
         public virtual async Task<ExchangeCore.Models.DataExchange> CreateExchangeAsync(ExchangeCore.Models.ExchangeInput exchange, CancellationToken cancellationToken = default)
         {
             // All creation work goes through the writer. The before and after notices reach this
-            // model's subscribers only by way of the handlers attached in the constructor.
+            // model's subscribers only by way of the handlers attached to the current writer.
             return await writer.CreateExchangeAsync(exchange, cancellationToken);
         }
 
