@@ -127,8 +127,8 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
             if (InstanceOf is MultiSourceSpec multi)
             {
                 // Only direct InstanceSpec members of a MultiSourceSpec are followed; any instance
-                // inside them is searched in turn. The set is shared and never cleared, so an
-                // instance reached twice by two paths is reported as circular.
+                // inside them is searched in turn. The set holds only the current path, so an
+                // instance reached twice by two separate paths is not reported as circular.
                 foreach (var source in multi.Sources)
                 {
                     if (source is InstanceSpec inst)
@@ -137,6 +137,8 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
                     }
                 }
             }
+
+            visitedInstances.Remove(this);
         }
     }
 }
