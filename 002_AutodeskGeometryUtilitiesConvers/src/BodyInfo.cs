@@ -127,10 +127,10 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
               if (c.ColorType == ColorSourceType.Face)
               {
                 // Face EntityIds must be decimal ulong text, or Parse throws. A polygon id that
-                // repeats makes Dictionary.Add throw.
+                // repeats keeps the style seen first.
                 ulong polygonId = ulong.Parse(c.EntityId);
                 int styleId = styleList.IndexOf(c.RenderStyleId);
-                res.Add(polygonId, (ulong)styleId);
+                res.TryAdd(polygonId, (ulong)styleId);
               }
             }
           }

@@ -129,8 +129,11 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                                 // throws.
                                 ulong polygonId = ulong.Parse(colorInfo.EntityId);
                                 int styleIndex = styles.IndexOf(colorInfo.RenderStyleId);
-                                // A polygon id that appears twice makes Add throw.
-                                map.Add(polygonId, (ulong)styleIndex);
+                                // A polygon id that appears twice keeps the style seen first.
+                                if (!map.ContainsKey(polygonId))
+                                {
+                                    map.Add(polygonId, (ulong)styleIndex);
+                                }
                             }
                         }
                     }
