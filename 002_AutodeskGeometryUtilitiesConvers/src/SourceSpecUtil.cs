@@ -247,6 +247,12 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
             if (nonInstanceIdSet.Contains(id) || instanceIdSet.Contains(id))
                 return;
 
+            // The id is marked before the children are visited, so a spec already on the path is not entered again.
+            if (inSourceSpec is InstanceSpec)
+                instanceIdSet.Add(id);
+            else
+                nonInstanceIdSet.Add(id);
+
             // Children are visited before the spec itself is added (post-order), so every
             // referenced spec appears earlier in the output than the spec that uses it.
             if (inSourceSpec is MultiSourceSpec multiSource)
@@ -275,12 +281,9 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
 
             if (inSourceSpec is InstanceSpec)
             {
-                if (instanceIdSet.Add(id))
-                {
-                    InstanceList.Add(inSourceSpec);
-                }
+                InstanceList.Add(inSourceSpec);
             }
-            else if (nonInstanceIdSet.Add(id))
+            else
             {
                 NonInstanceList.Add(inSourceSpec);
             }
@@ -322,11 +325,11 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
 
                 // The "instanceOf" spec may not be in the list
                 // We need to add it so that each instance immediately follows its parent
-                if (!inSpecById.ContainsKey(instanceOf.ID))
+                if (instanceOf is not InstanceSpec && !inSpecById.ContainsKey(instanceOf.ID))
                 {
-                    // A parent that reached only the instance list, because it is itself an
-                    // instance, is appended here. It is then written twice, so the count check
-                    // below compensates using missingInstanceParentCount.
+                    // A parent that is itself an instance is already in the instance list and is
+                    // written there. Any other missing parent is appended here, and the count
+                    // check below compensates using missingInstanceParentCount.
                     sortedNonInstanceList.Add(instanceOf);
                     inSpecById[instanceOf.ID] = instanceOf;
                     missingInstanceParentCount++;
@@ -351,7 +354,8 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
                 combined.Add(spec);
                 if (instanceByInstanceOfId.TryGetValue(spec.ID, out List<InstanceSpec>? instanceList))
                 {
-                    combined.AddRange(instanceList!);
+                    foreach (var inst in instanceList!)
+                        AddWithInstances(inst, instanceByInstanceOfId, combined);
                 }
             }
 
@@ -361,6 +365,16 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
             // The check passes only when every instance found a parent in the final list. An
             // instance whose parent is never output makes the merge return false.
             return sortedNonInstanceList.Count == count1 + sortedInstanceList.Count + missingInstanceParentCount;
+        }
+
+        private static void AddWithInstances(SourceSpec spec, Dictionary<string, List<InstanceSpec>> instanceByInstanceOfId, List<SourceSpec> combined)
+        {
+            combined.Add(spec);
+            if (instanceByInstanceOfId.TryGetValue(spec.ID, out List<InstanceSpec>? instanceList))
+            {
+                foreach (var inst in instanceList!)
+                    AddWithInstances(inst, instanceByInstanceOfId, combined);
+            }
         }
     }
 }
