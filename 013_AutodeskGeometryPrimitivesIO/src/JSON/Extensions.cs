@@ -130,7 +130,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON
         /// <param name="typeId">Type of the array (e.g. TypeId(Float64))</param>
         /// <returns>An array object, empty if none found</returns>
         public static JArray FromArrayObject(this JToken jsonToken, string propertyName, TypeId typeId) =>
-            ((JObject)jsonToken).LookupTypedArrayProperty(typeId).jsonToken.FromHFDMArray(propertyName);
+            ((JObject)jsonToken).LookupTypedArrayProperty(typeId).jsonToken?.FromHFDMArray(propertyName) ?? new JArray();
 
         /// <summary>
         /// Transforms the inbound JArray into the HDFM Cloud Native Geometry (CNG) form required by the change set server. Note: HDFM is discontinued but the array structure is preserved.
@@ -222,7 +222,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON
         /// </summary>
         /// <param name="token">JToken to be tested</param>
         /// <returns></returns>
-        public static bool IsNullOrEmpty(this JToken token) => (token is null) || !token.HasValues || (token.ToString() == string.Empty) || (token.Type == JTokenType.Null);
+        public static bool IsNullOrEmpty(this JToken token) => (token is null) || (token is JContainer && !token.HasValues) || (token.ToString() == string.Empty) || (token.Type == JTokenType.Null);
         #endregion
     }
 }
