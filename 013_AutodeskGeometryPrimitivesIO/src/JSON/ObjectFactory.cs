@@ -51,6 +51,7 @@ namespace Autodesk.GeometryPrimitives.IO.JSON
                 {DXTypes.Ids.BinaryReferenceComponent, (version, jsonObj) => new Components.BinaryReferenceComponent(version, jsonObj) },
                 {DXTypes.Ids.BoundingBox3d, (version, jsonObj) => new Geometry.BoundingBox3d(version, jsonObj) },
                 {DXTypes.Ids.BRep, (version, jsonObj) => new Design.BRep(version, jsonObj) },
+                {DXTypes.Ids.BSurface, (version, jsonObj) => new Geometry.BSurface(version, jsonObj) },
                 {DXTypes.Ids.Circle, (version, jsonObj) => new Geometry.Circle(version, jsonObj) },
                 {DXTypes.Ids.CompositeCurve, (version, jsonObj) => new Geometry.CompositeCurve(version, jsonObj) },
                 {DXTypes.Ids.CurveSet, (version, jsonObj) => new Design.GeometryContainer(version, jsonObj) },
