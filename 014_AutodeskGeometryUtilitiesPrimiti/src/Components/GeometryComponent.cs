@@ -119,9 +119,9 @@ public class GeometryComponent : Base
             return false;
         }
 
-        // Throws a NullReferenceException when this component has no geometry; a null Geometry on
-        // the other side is passed on to the geometry's Equals.
-        return Geometry.Equals(other.Geometry);
+        // Two components without geometry are equal; otherwise a null Geometry on either side is
+        // unequal, and two geometries are compared with the geometry's Equals.
+        return object.Equals(Geometry, other.Geometry);
     }
     #endregion
     #region APS Serialization overrides
