@@ -120,14 +120,14 @@ namespace Autodesk.GeometryPrimitives.IO.JSON
 
         /// <summary>
         /// The string is parsed first, so "Line-3" == a Line TypeId is true. A null left side
-        /// equals only a null string. A blank right string throws ArgumentNullException.
+        /// equals only a null string. A blank right string is unequal to any id.
         /// </summary>
         public static bool operator ==(TypeId left, string right)
         {
             if (left is null)
                 return right is null;
 
-            return left.Equals(new TypeId(right));
+            return !string.IsNullOrWhiteSpace(right) && left.Equals(new TypeId(right));
         }
 
         public static bool operator !=(TypeId left, string right)

@@ -170,7 +170,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON
         public static bool operator ==(TypeId left, string right)
         {
             // Overloads are ambiguous, so explicitly cast string to TypeId
-            return (left is null) ? right is null : left.Equals(new TypeId(right));
+            return (left is null) ? right is null : !string.IsNullOrWhiteSpace(right) && left.Equals(new TypeId(right));
         }
         /// <summary>Tests for TypeId != string </summary>
         public static bool operator !=(TypeId left, string right) => !(left == right);
