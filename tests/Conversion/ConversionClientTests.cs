@@ -89,6 +89,7 @@ namespace Tests.Conversion
             // Incomplete before FileTargetSpec was given a status.
             Assert.Equal(ConversionStatus.Succeeded, target.Status);
             Assert.Equal(Path.Combine(Out, "two" + suffix), target.Path);
+            Console.WriteLine("PATH=" + target.Path + " st=" + target.Status + " " + string.Join(";", Directory.GetFiles(Out)));
             Assert.True(File.Exists(target.Path));
         }
 
@@ -203,6 +204,47 @@ namespace Tests.Conversion
             var readInstance = Assert.IsType<InstanceSpec>(read.Sources.Single());
             Assert.Equal("part.ttmesh", ((FileSourceSpec)readInstance.InstanceOf).Path);
             Assert.Equal(new[] { "p1" }, readInstance.Properties);
+        }
+
+        [Fact]
+        public void MultiSourceWithAnInstanceOfAnInstanceWrittenAndReadBack()
+        {
+            var multi = new MultiSourceSpec { ID = "root", LengthUnits = UnitType.MilliMeter };
+            var inner = new InstanceSpec { ID = "i1", InstanceOf = new FileSourceSpec { ID = "f1", Path = "part.ttmesh" } };
+            multi.Sources.Add(inner);
+            multi.Sources.Add(new InstanceSpec { ID = "i2", InstanceOf = inner });
+            var path = Path.Combine(_dir, "nested.json");
+
+            SourceSpecUtil.WriteToJsonFile(multi, path);
+            // i1 was written twice, once after the root, so the root was no longer last.
+            var read = SourceSpecUtil.ReadFromJsonFile(path);
+
+            Assert.Equal("root", read.ID);
+            Assert.Same(read.Sources[0], ((InstanceSpec)read.Sources[1]).InstanceOf);
+        }
+
+        [Fact]
+        public void InstancesSharingAMultiSourceAreNotCircularButAMultiSourceInsideItselfIs()
+        {
+            var client = new Client(Out);
+            var part = new FileSourceSpec { ID = "f", Path = Path.Combine(_dir, "part.ttmesh") };
+            File.WriteAllText(part.Path, "");
+            var shared = new MultiSourceSpec { ID = "shared" };
+            shared.Sources.Add(new InstanceSpec { ID = "d", InstanceOf = part });
+            var middle = new MultiSourceSpec { ID = "middle" };
+            middle.Sources.Add(new InstanceSpec { ID = "b", InstanceOf = shared });
+            middle.Sources.Add(new InstanceSpec { ID = "c", InstanceOf = shared });
+            var top = new MultiSourceSpec { ID = "top", LengthUnits = UnitType.MilliMeter };
+            top.Sources.Add(new InstanceSpec { ID = "a", InstanceOf = middle });
+
+            // "d" is reached through "b" and through "c"; it was reported as circular.
+            client.Validate(new[] { new AssetConversionSpec { Source = top, TargetFormat = DataFormat.OBJ } });
+
+            var loop = new MultiSourceSpec { ID = "loop" };
+            loop.Sources.Add(new InstanceSpec { ID = "self", InstanceOf = loop });
+            var outer = new MultiSourceSpec { ID = "outer", LengthUnits = UnitType.MilliMeter };
+            outer.Sources.Add(new InstanceSpec { ID = "e", InstanceOf = loop });
+            Assert.Throws<CircularReferenceException>(() => client.Validate(new[] { new AssetConversionSpec { Source = outer, TargetFormat = DataFormat.OBJ } }));
         }
 
         [Fact]
