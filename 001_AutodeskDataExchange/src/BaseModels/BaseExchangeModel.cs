@@ -383,8 +383,7 @@ namespace Autodesk.DataExchange.BaseModels
                 // list has that delegate type.
                 foreach (Func<GetLatestExchangeDetailsEventArgs, Task> invocation in invocations)
                 {
-                    Task task = invocation(eventArgs);
-                    tasks.Add(task);
+                    tasks.Add(invocation(eventArgs));
                 }
 
                 await Task.WhenAll(tasks);
@@ -484,12 +483,12 @@ namespace Autodesk.DataExchange.BaseModels
             await RaiseBeforeGetExchangeEventAsync(exchangeSearchFilter);
 
             // Get Valid exchanges
-            var _dataExchanges = await reader.GetValidExchangesAsync(exchangeSearchFilter, dataExchanges);
+            var validExchanges = await reader.GetValidExchangesAsync(exchangeSearchFilter, dataExchanges);
 
             // Raise the after event
-            await RaiseAfterGetExchangeEventAsync(exchangeSearchFilter, _dataExchanges);
+            await RaiseAfterGetExchangeEventAsync(exchangeSearchFilter, validExchanges);
 
-            return _dataExchanges;
+            return validExchanges;
         }
 
         /// <summary>
@@ -802,8 +801,7 @@ namespace Autodesk.DataExchange.BaseModels
                 var tasks = new List<Task>();
                 foreach (Func<GetLatestExchangeDetailsEventArgs, Task> invocation in invocations)
                 {
-                    Task task = invocation(eventArgs);
-                    tasks.Add(task);
+                    tasks.Add(invocation(eventArgs));
                 }
 
                 await Task.WhenAll(tasks);
@@ -898,12 +896,12 @@ namespace Autodesk.DataExchange.BaseModels
             await RaiseBeforeGetExchangeEventAsync(exchangeSearchFilter);
 
             // Get Valid exchanges
-            var _dataExchanges = await reader.GetValidExchangesAsync(exchangeSearchFilter, dataExchanges);
+            var validExchanges = await reader.GetValidExchangesAsync(exchangeSearchFilter, dataExchanges);
 
             // Raise the after event
-            await RaiseAfterGetExchangeEventAsync(exchangeSearchFilter, _dataExchanges);
+            await RaiseAfterGetExchangeEventAsync(exchangeSearchFilter, validExchanges);
 
-            return _dataExchanges;
+            return validExchanges;
 
         }
 

@@ -87,7 +87,7 @@ namespace Autodesk.DataExchange.BaseModels
                     // The invocation list is captured once, so a subscriber added or removed while
                     // the handlers run does not change this round.
                     var handlerList = BeforeCreateExchange.GetInvocationList();
-                    var handler = new Task[handlerList.Length];
+                    var handlerTasks = new Task[handlerList.Length];
                     int i = 0;
                     foreach (var item in handlerList)
                     {
@@ -96,13 +96,13 @@ namespace Autodesk.DataExchange.BaseModels
                         // UI objects must marshal back to the dispatcher themselves. The local
                         // copy of the delegate is what the lambda captures, so each task calls its
                         // own handler rather than the loop variable.
-                        handler[i] = Task.Run(() => action(this, beforeCreateExchangeEventArgs));
+                        handlerTasks[i] = Task.Run(() => action(this, beforeCreateExchangeEventArgs));
                         i++;
                     }
                     // Task.WhenAll waits for every handler before this method ends. When several
                     // handlers throw, awaiting rethrows only the first exception, so only that one
                     // message reaches the log.
-                    await Task.WhenAll(handler);
+                    await Task.WhenAll(handlerTasks);
                 }
             }
             catch (Exception ex)
@@ -125,14 +125,14 @@ namespace Autodesk.DataExchange.BaseModels
                 if (AfterCreateExchange != null)
                 {
                     var handlerList = AfterCreateExchange.GetInvocationList();
-                    var handler = new Task[handlerList.Length];
+                    var handlerTasks = new Task[handlerList.Length];
                     int i = 0;
                     foreach (var item in handlerList) {
                         var action = (EventHandler<AfterCreateExchangeEventArgs>)item;
-                        handler[i] = Task.Run(() => action(this, afterCreateExchangeEventArgs));
+                        handlerTasks[i] = Task.Run(() => action(this, afterCreateExchangeEventArgs));
                         i++;
                     }
-                    await Task.WhenAll(handler);
+                    await Task.WhenAll(handlerTasks);
                 }
             }
             catch (Exception ex)

@@ -342,18 +342,18 @@ namespace Autodesk.DataExchange.BaseModels
                 foreach (var regionWiseGroupedExchange in regionWiseGroupedExchanges)
                 {
                     var exchanges = new List<Core.Models.DataExchange>();
-                    var delectionFolderTask = new List<Task<List<DeletedFolders>>>();
+                    var deletedFolderTasks = new List<Task<List<DeletedFolders>>>();
                     foreach (var folderGroup in regionWiseGroupedExchange
                                  .GroupBy((n) => n.ProjectURN).Select((n) => n.ToList()))
                     {
                         // call for delection api; exchanges without a folder are left out of its list.
                         var result = _sDKOptions?.HostingProvider.CheckDeletedFoldersAsync(folderGroup.First().ProjectURN, folderGroup.Select((nn) => nn.FolderURN).Where((f) => f != null).ToList());
-                        delectionFolderTask.Add(result);
+                        deletedFolderTasks.Add(result);
                     }
 
-                    await Task.WhenAll(delectionFolderTask);
+                    await Task.WhenAll(deletedFolderTasks);
 
-                    var allDelFolders = delectionFolderTask.Select((n) => n.Result).ToList();
+                    var allDelFolders = deletedFolderTasks.Select((n) => n.Result).ToList();
 
                     var tasks = new List<Task>();
                     var readLock = new object();
@@ -362,12 +362,12 @@ namespace Autodesk.DataExchange.BaseModels
                     {
                         DeletedFolders deletedFolder = null;
 
-                        foreach (var _deletedFolders in allDelFolders)
+                        foreach (var deletedFolders in allDelFolders)
                         {
                             // An exchange takes the first folder record with a matching URN from
                             // any project's result; a folder with no record is treated as not
                             // deleted.
-                            deletedFolder = _deletedFolders.FirstOrDefault((f) => f.FolderURN == dataExchange.FolderURN);
+                            deletedFolder = deletedFolders.FirstOrDefault((f) => f.FolderURN == dataExchange.FolderURN);
                             if (deletedFolder != null)
                                 break;
                         }
