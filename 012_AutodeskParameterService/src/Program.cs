@@ -58,8 +58,7 @@ public class Program
         // Flushed at once so the parent reads the port line without waiting for buffered output.
         Console.Out.Flush();
 
-        var lifetime = app.Lifetime;
-        lifetime.ApplicationStopping.Register(() =>
+        app.Lifetime.ApplicationStopping.Register(() =>
         {
             Console.WriteLine("Parameter Service shutting down...");
         });

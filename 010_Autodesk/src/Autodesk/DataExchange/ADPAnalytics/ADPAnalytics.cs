@@ -94,9 +94,7 @@ namespace Autodesk.DataExchange.ADPAnalytics
         public int UnInitializeAdp()
         {
             // If no event was sent, SessionId is still null and is passed as it is.
-            int result = ADPDesktopSDKAPI.UnInitialize(SessionId);
-
-            return result;
+            return ADPDesktopSDKAPI.UnInitialize(SessionId);
         }
     }
 }
