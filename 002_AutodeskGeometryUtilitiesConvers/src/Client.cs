@@ -370,8 +370,8 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
       // Small batches are validated sequentially.
       if (materialized.Count < parallelValidateThreshold)
       {
-        foreach (ConversionSpec scan in materialized)
-          scan.Validate(_context);
+        foreach (ConversionSpec conversion in materialized)
+          conversion.Validate(_context);
         return;
       }
 

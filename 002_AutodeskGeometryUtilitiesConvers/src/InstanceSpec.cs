@@ -108,10 +108,10 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
             if (Properties.Count > 0 && idSet.TopSpec != null)
             {
                 // Every referenced property must be defined in the top spec's property database
-                foreach (var specId in Properties)
+                foreach (var propertyId in Properties)
                 {
-                    if (!idSet.TopSpec.Properties.Contains(specId))
-                        throw new PropertyDefinitionException($"Property id '{specId}' specified in instance spec not found in multi-source property database.");
+                    if (!idSet.TopSpec.Properties.Contains(propertyId))
+                        throw new PropertyDefinitionException($"Property id '{propertyId}' specified in instance spec not found in multi-source property database.");
                 }
             }
         }

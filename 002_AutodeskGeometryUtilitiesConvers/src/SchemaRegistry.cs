@@ -28,8 +28,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
                         // Each schema is re-serialised onto a single line, so the output holds one
                         // schema per line. Any schema that is not valid JSON aborts the whole
                         // write.
-                        string value = JObject.Parse(schema).ToString(Formatting.None);
-                        writer.WriteLine(value);
+                        writer.WriteLine(JObject.Parse(schema).ToString(Formatting.None));
                     }
                 }
 

@@ -107,8 +107,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
                     // Null entries are skipped on write, but Validate rejects them.
                     if (domainData != null)
                     {
-                        var ddObj = domainData.ToJSON();
-                        list.Add(ddObj);
+                        list.Add(domainData.ToJSON());
                     }
                 }
                 jObj["domain-data-list"] = list;
@@ -143,7 +142,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
                 {
                     var mat3 = new IOMath.Matrix3d(transformToken.ToString());
                     if(mat3?.Data is not null)
-                        Transform = (Matrix3d)mat3.Data;
+                        Transform = mat3.Data;
                 }
                 catch
                 {
@@ -209,10 +208,10 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
 
             // An undefined number passes the cast and falls through to the default case, which
             // throws.
-            SourceSpecType start = (SourceSpecType)typeToken.Value<int>();
+            SourceSpecType specType = (SourceSpecType)typeToken.Value<int>();
             SourceSpec spec;
 
-            switch (start)
+            switch (specType)
             {
                 case SourceSpecType.FILE:
                     spec = new FileSourceSpec();
@@ -230,7 +229,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
                     spec = new GeometrySourceSpec();
                     break;
                 default:
-                    throw new GeometryConversionException($"Unknown source spec type: {start}.");
+                    throw new GeometryConversionException($"Unknown source spec type: {specType}.");
             }
 
             // FromJSON runs after the concrete type is chosen, so the subclass override reads its

@@ -296,7 +296,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
         /// </summary>
         internal static bool CombineSortedLists(List<SourceSpec> sortedNonInstanceList, List<SourceSpec> sortedInstanceList)
         {
-            int count1 = sortedNonInstanceList.Count;
+            int originalNonInstanceCount = sortedNonInstanceList.Count;
             int missingInstanceParentCount = 0;
 
             // With no instances, the non-instance list is already in its final order.
@@ -364,7 +364,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
 
             // The check passes only when every instance found a parent in the final list. An
             // instance whose parent is never output makes the merge return false.
-            return sortedNonInstanceList.Count == count1 + sortedInstanceList.Count + missingInstanceParentCount;
+            return sortedNonInstanceList.Count == originalNonInstanceCount + sortedInstanceList.Count + missingInstanceParentCount;
         }
 
         private static void AddWithInstances(SourceSpec spec, Dictionary<string, List<InstanceSpec>> instanceByInstanceOfId, List<SourceSpec> combined)

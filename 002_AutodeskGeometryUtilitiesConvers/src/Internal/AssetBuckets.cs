@@ -22,7 +22,7 @@ internal class AssetBuckets : List<AssetBucket>
 
         var geometryConversions = new List<AssetConversionSpec>();
         var multiSourceConversions = new List<AssetConversionSpec>();
-        var duplicateNames = new HashSet<int>();
+        var duplicateNameIndices = new HashSet<int>();
         // The input is enumerated once and then indexed, because the catch and the later removal
         // both refer back to positions.
         var list = conversions as IList<AssetConversionSpec> ?? conversions.ToList();
@@ -54,18 +54,18 @@ internal class AssetBuckets : List<AssetBucket>
                 catch
                 {
                     duplicateAssets.Add(conversion);
-                    duplicateNames.Add((int)nameHash[Path.GetFileName(fileSource.Path)]);
+                    duplicateNameIndices.Add((int)nameHash[Path.GetFileName(fileSource.Path)]);
                 }
             }
         }
 
         // Remove offending specs with duplicate names. 
-        var duplicateNamesCollection = duplicateNames.ToList();
+        var duplicateNameIndexList = duplicateNameIndices.ToList();
         // The first holders of a clashing name are moved out of the named specs too, so every spec
         // sharing a name ends up with the duplicates.
-        for (var index = duplicateNamesCollection.Count - 1; index >= 0; index--)
+        for (var index = duplicateNameIndexList.Count - 1; index >= 0; index--)
         {
-            var duplicateNameIdx = duplicateNamesCollection[index];
+            var duplicateNameIdx = duplicateNameIndexList[index];
             duplicateAssets.Add(list[duplicateNameIdx]);
             nameAssetSpecs.Remove(list[duplicateNameIdx]);
         }

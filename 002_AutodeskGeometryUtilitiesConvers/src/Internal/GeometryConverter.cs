@@ -62,28 +62,28 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                     // Each bucket holds conversions of one format, so one translator call can
                     // serve the whole group. The ordering of targets across buckets depends on
                     // which thread finishes first.
-                    Parallel.ForEach(bucket, parallelOptions, conersionsPerFormat =>
+                    Parallel.ForEach(bucket, parallelOptions, conversionsPerFormat =>
                     {
                         // Check cancellation before processing each format group
                         parallelOptions.CancellationToken.ThrowIfCancellationRequested();
                         
-                        if (conersionsPerFormat.Count > 0)
+                        if (conversionsPerFormat.Count > 0)
                         {
                             if (context.InterpretTTMeshVertexColors == true)
                             {
-                                GetStylesAndMapForTtmeshFilesBatch(context, conersionsPerFormat);
+                                GetStylesAndMapForTtmeshFilesBatch(context, conversionsPerFormat);
                             }
                             List<TargetSpec> partialTargets = new List<TargetSpec>();
                             // A group with duplicates is translated one item at a time. One
                             // batched call would give duplicate entries the same report key, and
                             // their results could not be told apart.
-                            if (!conersionsPerFormat.ContainsDuplicates)
+                            if (!conversionsPerFormat.ContainsDuplicates)
                             {
-                                partialTargets.AddRange(ConvertGeometryAssets(context, conersionsPerFormat, fileInfoOnly));
+                                partialTargets.AddRange(ConvertGeometryAssets(context, conversionsPerFormat, fileInfoOnly));
                             }
                             else
                             {
-                                foreach (AssetConversionSpec conversion in conersionsPerFormat)
+                                foreach (AssetConversionSpec conversion in conversionsPerFormat)
                                 {
                                     partialTargets.Add(ConvertGeometryAsset(context, conversion, fileInfoOnly));
                                 }

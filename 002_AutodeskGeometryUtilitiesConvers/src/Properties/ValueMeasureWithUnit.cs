@@ -28,8 +28,8 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Properties
         /// </summary>
         internal override JObject ToJSON()
         {
-            var swcUnit = UnitTypeSchemaMap.ToStringRepresentation(Units);
-            if (!swcUnit.StartsWith("autodesk.unit"))
+            var unitString = UnitTypeSchemaMap.ToStringRepresentation(Units);
+            if (!unitString.StartsWith("autodesk.unit"))
             {
                 throw new SchemaException("Unsupported units specified to MeasureWithUnits");
             }
@@ -38,7 +38,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Properties
             {
                 ["type"] = "MEASUREWITHUNIT",
                 ["value"] = Value.ToJSON(),
-                ["units"] = swcUnit
+                ["units"] = unitString
             };
         }
 
@@ -52,10 +52,10 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Properties
                 Value = CreateFromJSON(jValue);
             }
             // A missing or blank units string reads as UnitType.Undefined rather than failing.
-            var swcUnit = jObj["units"]?.ToString();
-            Units = string.IsNullOrWhiteSpace(swcUnit)
+            var unitString = jObj["units"]?.ToString();
+            Units = string.IsNullOrWhiteSpace(unitString)
                 ? UnitType.Undefined
-                : UnitTypeSchemaMap.FromStringRepresentation(swcUnit);
+                : UnitTypeSchemaMap.FromStringRepresentation(unitString);
         }
     }
 }
