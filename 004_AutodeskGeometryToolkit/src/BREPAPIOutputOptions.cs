@@ -34,8 +34,7 @@ namespace Autodesk.GeometryToolkit
         {
             // Nothing is added beyond the base fields, so the output is exactly what
             // OutputOptions.ToJSON produces.
-            var jObj = base.ToJSON();
-            return jObj;
+            return base.ToJSON();
         }
 
         /// <summary>

@@ -66,12 +66,12 @@ namespace Autodesk.GeometryToolkit
                         JToken stat = response[source.Name];
                         if (stat != null && stat.HasValues)
                         {
-                            var tmp = stat["checksumDifference"];
+                            var checksumDifference = stat["checksumDifference"];
                             // A difference is reported only when the value is a JSON string; a
                             // missing key or a value of any other type gives false.
-                            if (tmp != null && tmp.Type == JTokenType.String)
+                            if (checksumDifference != null && checksumDifference.Type == JTokenType.String)
                             {
-                                diffStr = tmp.Value<string>();
+                                diffStr = checksumDifference.Value<string>();
                                 return true;
                             }
                         }
@@ -87,7 +87,7 @@ namespace Autodesk.GeometryToolkit
                 throw new ToolkitException($"Error in DebugCheckSum: {e.Message}", e);
             }
         }
-        private static bool RunGeometryToolkit(InputOptions pOptions, OutputOptions cOptions, ref string inOutPipeString)
+        private static bool RunGeometryToolkit(InputOptions inputOptions, OutputOptions outputOptions, ref string inOutPipeString)
         {
             Logger logger = new Logger();
             // The toolkit logger is disposed even when the run throws.
@@ -98,8 +98,8 @@ namespace Autodesk.GeometryToolkit
                 {
                     var toolkit = new Toolkit()
                     {
-                        InOptions = pOptions,
-                        OutOptions = cOptions
+                        InOptions = inputOptions,
+                        OutOptions = outputOptions
                     };
                     if (toolkitLogger.IsLogging)
                     {

@@ -222,9 +222,9 @@ namespace Autodesk.GeometryUtilities.MeshAPI
 
             var faces = mesh.Faces;
             var faceCount = faces.Count;
-            for (int g = 0; g < faceCount; g++)
+            for (int faceIndex = 0; faceIndex < faceCount; faceIndex++)
             {
-                Face face = faces[g];
+                Face face = faces[faceIndex];
 
                 // Face serialization - always write exactly what deserializer expects
                 var corners = face.Corners;

@@ -984,8 +984,8 @@ namespace Autodesk.GeometryUtilities.MeshAPI
         }
 
         private static bool RunGeometryToolkit(
-            InputOptions pOptions,
-            OutputOptions cOptions,
+            InputOptions inputOptions,
+            OutputOptions outputOptions,
             IDictionary<string, byte[]> inputBuffers,
             IDictionary<string, int> inputBufferSizes,
             IDictionary<string, byte[]> outputBuffers,
@@ -1000,8 +1000,8 @@ namespace Autodesk.GeometryUtilities.MeshAPI
             {
                 var toolkit = new Toolkit()
                 {
-                    InOptions = pOptions,
-                    OutOptions = cOptions,
+                    InOptions = inputOptions,
+                    OutOptions = outputOptions,
                     InputBuffers = inputBuffers,
                     InputBufferSizes = inputBufferSizes,
                     OutputBuffers = outputBuffers

@@ -184,12 +184,12 @@ namespace Autodesk.DesignTranslator
             return jArray;
         }
 
-        public static JArray ToJArray(this float[] sources)
+        public static JArray ToJArray(this float[] values)
         {
             var jArray = new JArray();
-            foreach (var source in sources)
+            foreach (var value in values)
             {
-                jArray.Add(source);
+                jArray.Add(value);
             }
             return jArray;
         }
