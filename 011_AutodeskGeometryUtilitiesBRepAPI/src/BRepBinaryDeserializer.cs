@@ -374,18 +374,17 @@ public static class BRepBinaryDeserializer
             }
             case CurveType.Helix:
             {
-                var center = ReadPoint3d(data, ref position);
+                var axisPoint = ReadPoint3d(data, ref position);
                 var axis = ReadVector3d(data, ref position);
-                Point3d refPoint = ReadPoint3d(data, ref position);
-                double refRadius = ReadDouble(data, ref position);
+                Point3d startPoint = ReadPoint3d(data, ref position);
                 double pitch = ReadDouble(data, ref position);
+                double turns = ReadDouble(data, ref position);
                 double taper = ReadDouble(data, ref position);
-                bool isClockwise = ReadBool(data, ref position);
+                bool isSpiral = ReadBool(data, ref position);
                 bool isTapered = ReadBool(data, ref position);
-                // The clockwise flag from the stream is assigned to IsSpiral.
-                var helix = new Helix(center, axis, refPoint, refRadius, pitch, taper)
+                var helix = new Helix(axisPoint, axis, startPoint, pitch, turns, taper)
                 {
-                    IsSpiral = isClockwise,
+                    IsSpiral = isSpiral,
                     IsTapered = isTapered
                 };
                 helix.Range = range;
@@ -498,9 +497,9 @@ public static class BRepBinaryDeserializer
                 var axis = ReadVector3d(data, ref position);
                 double majorRadius = ReadDouble(data, ref position);
                 double minorRadius = ReadDouble(data, ref position);
-                var refAxis = ReadVector3d(data, ref position);
-                bool isUniform = ReadBool(data, ref position);
-                var tor = new Torus(center, axis, majorRadius, minorRadius, refAxis, isUniform)
+                var coordAxis = ReadVector3d(data, ref position);
+                bool lemon = ReadBool(data, ref position);
+                var tor = new Torus(center, axis, majorRadius, minorRadius, coordAxis, lemon)
                 {
                     URange = uRange,
                     VRange = vRange

@@ -409,8 +409,8 @@ namespace Autodesk.GeometryUtilities.BRepAPI
                 Directory.CreateDirectory(options.OutputDirectory);
 
             // SMT and SAT are the text formats; SMB, SAB and Auto are written as binary.
-            bool isSMT = options.Format == BRepSaveFormat.SMT ||
-                         options.Format == BRepSaveFormat.SAT;
+            bool isTextFormat = options.Format == BRepSaveFormat.SMT ||
+                                options.Format == BRepSaveFormat.SAT;
 
             // The extension is always appended to fileName, even if it already has one; "part.smt"
             // with SMB becomes "part.smt.smb". Auto becomes ".smb".
@@ -442,7 +442,7 @@ namespace Autodesk.GeometryUtilities.BRepAPI
             SATOutputOptions cOption = new SATOutputOptions();
 
             cOption.FilePath = fullPath;
-            cOption.IsText = isSMT;
+            cOption.IsText = isTextFormat;
             // The output type is SAT for every format; the extension and IsText decide which
             // variant is written.
             cOption.Type = Options.FormatType.SAT;
@@ -565,13 +565,13 @@ namespace Autodesk.GeometryUtilities.BRepAPI
         private static string ReadNestedOutputFile(JsonTextReader reader)
         {
             if (!reader.Read() || reader.TokenType != JsonToken.StartObject) return null;
-            string first = null;
+            string outputFile = null;
             while (reader.Read() && reader.TokenType == JsonToken.PropertyName)
             {
                 if ((string)reader.Value == "outputFile" && reader.Read())
                 {
                     if (reader.TokenType == JsonToken.String)
-                        first = (string)reader.Value;
+                        outputFile = (string)reader.Value;
                     else
                         reader.Skip();
                 }
@@ -581,8 +581,8 @@ namespace Autodesk.GeometryUtilities.BRepAPI
                 }
             }
 
-            if (!string.IsNullOrEmpty(first))
-                return first;
+            if (!string.IsNullOrEmpty(outputFile))
+                return outputFile;
             return null;
         }
 
@@ -708,8 +708,8 @@ namespace Autodesk.GeometryUtilities.BRepAPI
         /// exception types.
         /// </summary>
         private static bool RunGeometryToolkit(
-            InputOptions pOptions,
-            OutputOptions cOptions,
+            InputOptions inputOptions,
+            OutputOptions outputOptions,
             IDictionary<string, byte[]> inputBuffers,
             IDictionary<string, byte[]> outputBuffers,
             IDictionary<string, Mesh> directOutputMeshes,
@@ -724,8 +724,8 @@ namespace Autodesk.GeometryUtilities.BRepAPI
             {
                 var toolkitObj = new Toolkit
                 {
-                    InOptions = pOptions,
-                    OutOptions = cOptions,
+                    InOptions = inputOptions,
+                    OutOptions = outputOptions,
                     InputBuffers = inputBuffers,
                     OutputBuffers = outputBuffers
                 };

@@ -156,11 +156,11 @@ public static class Query
 
         // The bounding box arrives as a JSON string nested inside the response, so it is parsed a
         // second time below.
-        JToken bboxjSON = fileInfo["boundingBox"];
-        if (bboxjSON == null || bboxjSON.Type != JTokenType.String)
+        JToken bboxJSON = fileInfo["boundingBox"];
+        if (bboxJSON == null || bboxJSON.Type != JTokenType.String)
             return null;
 
-        JObject boundingBox = JObject.Parse(bboxjSON.ToString());
+        JObject boundingBox = JObject.Parse(bboxJSON.ToString());
         JToken minJSON = boundingBox["min"];
         JToken maxJSON = boundingBox["max"];
 
@@ -255,32 +255,32 @@ public static class Query
         return null;
     }
 
-    private static bool RunGeometryToolkit(InputOptions pOptions, OutputOptions cOptions,
+    private static bool RunGeometryToolkit(InputOptions inputOptions, OutputOptions outputOptions,
         IDictionary<string, byte[]> inputBuffers, IDictionary<string, byte[]> outputBuffers,
         ref string responseJson)
     {
-        var cLogger = new Logger();
+        var logger = new Logger();
         // The toolkit logger is disposed when the method exits, after the toolkit has run.
-        using var log = new Autodesk.GeometryToolkit.ToolkitLogger(cLogger);
+        using var log = new Autodesk.GeometryToolkit.ToolkitLogger(logger);
         bool status = false;
         try
         {
             var tk = new Autodesk.GeometryToolkit.Toolkit
             {
-                InOptions = pOptions,
-                OutOptions = cOptions,
+                InOptions = inputOptions,
+                OutOptions = outputOptions,
                 InputBuffers = inputBuffers,
                 OutputBuffers = outputBuffers,
             };
             // The log file is passed to the toolkit only when logging is active.
             if (log.IsLogging) tk.LogFile = log.LogFile;
-            cLogger.Log(Logger.Level.Info, string.Format("Running GeometryToolkit:{0}", tk.DllVersion), null);
+            logger.Log(Logger.Level.Info, string.Format("Running GeometryToolkit:{0}", tk.DllVersion), null);
             responseJson = tk.Run();
             status = true;
         }
         catch (Exception ex)
         {
-            cLogger.Log(Logger.Level.Fatal, string.Format("Failed to invoke GeometryToolkit DLL: {0}\n{1}",
+            logger.Log(Logger.Level.Fatal, string.Format("Failed to invoke GeometryToolkit DLL: {0}\n{1}",
                 ex.Message, ex.StackTrace), null);
             // Invocation failures throw, so a false return is never reached; callers' false checks
             // are defensive.

@@ -61,14 +61,14 @@ public static class SeamBuilder
 
         // A negative major radius marks the inner part of a self-intersecting torus, which gets a
         // bounded U range and a pole-to-pole edge.
-        bool shouldReverse = t.MajorRadius < 0.0;
-        bool isHorn = !shouldReverse && majorR < minorR;
+        bool hasNegativeMajorRadius = t.MajorRadius < 0.0;
+        bool isHorn = !hasNegativeMajorRadius && majorR < minorR;
         // A cusp torus, where the major radius equals the minor radius within 1e-10, touches
         // itself at the center, so its seam circle starts and ends at a single vertex at the
         // center.
-        bool isCusp = !shouldReverse && System.Math.Abs(majorR - minorR) < 1e-10;
+        bool isCusp = !hasNegativeMajorRadius && System.Math.Abs(majorR - minorR) < 1e-10;
 
-        if (shouldReverse)
+        if (hasNegativeMajorRadius)
         {
             // The angle at which the tube reaches the axis; for example, a major radius of 1 and a
             // minor radius of 2 give acos(0.5), which is 60 degrees.
