@@ -348,22 +348,22 @@ internal partial class Module1
         IsInitialized = false;
     }
 
-    internal static void ResetGwfProgress()
+    internal static void ResetThreadProgress()
     {
         ThreadProgress = Progress.ManagedInit;
     }
 
-    internal static void ResetGvvProgress()
+    internal static void ResetStartupProgress()
     {
         StartupProgress = Progress.ManagedInit;
     }
 
-    internal static void ResetGwhProgress()
+    internal static void ResetLoadProgress()
     {
         LoadProgress = Progress.ManagedInit;
     }
 
-    internal static void ResetGvxProgress()
+    internal static void ResetShutdownProgress()
     {
         ShutdownProgress = Progress.ManagedInit;
     }
@@ -420,11 +420,11 @@ internal partial class Module1
         // InitCount lets only the first caller through even if several unload events race.
         if (ActiveCount != 0 && Interlocked.Exchange(ref InitCount, 1) == 0)
         {
-            // The decrement happens before the exit callbacks, so the flag records whether this
+            // The decrement happens before the exit callbacks, so lastInstance records whether this
             // was the last live instance; mck runs only once that count reaches zero.
-            bool flag = Interlocked.Decrement(ref gwb) == 0;
+            bool lastInstance = Interlocked.Decrement(ref gwb) == 0;
             RunAppExitCallback();
-            if (flag)
+            if (lastInstance)
             {
                 mck();
             }
@@ -440,9 +440,9 @@ internal partial class Module1
         {
             // Same sequence as OnUnloadEvent, but it skips the once-only guard because it runs
             // only when loading has already failed after gwb was incremented.
-            bool flag = Interlocked.Decrement(ref gwb) == 0;
+            bool lastInstance = Interlocked.Decrement(ref gwb) == 0;
             RunAppExitCallback();
-            if (flag)
+            if (lastInstance)
             {
                 mck();
             }
@@ -477,7 +477,7 @@ internal partial class Module1
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal unsafe static void InitializeModule(LanguageSupport* support)
     {
-        bool flag = false;
+        bool gwbIncremented = false;
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
@@ -486,21 +486,21 @@ internal partial class Module1
             WriteErrorMessage((OpaqueHandle*)support, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             // The increment sits in a finally block so it cannot be cut off by a thread abort
-            // between the increment and setting flag; flag then tells the catch blocks whether gwb
-            // must be rolled back.
+            // between the increment and setting gwbIncremented; gwbIncremented then tells the catch
+            // blocks whether gwb must be rolled back.
             try
             {
             }
             finally
             {
                 Interlocked.Increment(ref gwb);
-                flag = true;
+                gwbIncremented = true;
             }
             mch(support);
         }
         catch (Exception ex)
         {
-            if (flag)
+            if (gwbIncremented)
             {
                 HandleUnloadFailure(support, ex);
             }
@@ -510,7 +510,7 @@ internal partial class Module1
         }
         catch
         {
-            if (flag)
+            if (gwbIncremented)
             {
                 HandleUnloadFailure(support, null);
             }

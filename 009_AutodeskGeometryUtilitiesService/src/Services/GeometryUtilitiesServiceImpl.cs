@@ -838,7 +838,7 @@ namespace Autodesk.GeometryUtilitiesService.Services
                         {
                             RenderStyleId = style.RenderStyleId ?? string.Empty,
                             UsedFor = (ColorSourceType)style.UsedFor,
-                            Transparency = (float)style.Transparency,
+                            Transparency = style.Transparency,
                             DiffuseColor = new Autodesk.GeometryUtilities.PrimitivesAPI.Color
                             {
                                 Red = style.DiffuseColorRed,
@@ -981,7 +981,7 @@ namespace Autodesk.GeometryUtilitiesService.Services
                         {
                             RenderStyleId = si.RenderStyleId ?? string.Empty,
                             UsedFor = (int)si.UsedFor,
-                            Transparency = (float)(si.Transparency ?? 0),
+                            Transparency = si.Transparency ?? 0,
                             DiffuseColorRed = si.DiffuseColor?.Red ?? 0,
                             DiffuseColorGreen = si.DiffuseColor?.Green ?? 0,
                             DiffuseColorBlue = si.DiffuseColor?.Blue ?? 0,
@@ -1035,7 +1035,7 @@ namespace Autodesk.GeometryUtilitiesService.Services
                         {
                             RenderStyleId = si.RenderStyleId ?? string.Empty,
                             UsedFor = (int)si.UsedFor,
-                            Transparency = (float)(si.Transparency ?? 0),
+                            Transparency = si.Transparency ?? 0,
                             DiffuseColorRed = si.DiffuseColor?.Red ?? 0,
                             DiffuseColorGreen = si.DiffuseColor?.Green ?? 0,
                             DiffuseColorBlue = si.DiffuseColor?.Blue ?? 0,
@@ -1070,7 +1070,7 @@ namespace Autodesk.GeometryUtilitiesService.Services
                         {
                             RenderStyleId = si.RenderStyleId ?? string.Empty,
                             UsedFor = (int)si.UsedFor,
-                            Transparency = (float)(si.Transparency ?? 0),
+                            Transparency = si.Transparency ?? 0,
                             DiffuseColorRed = si.DiffuseColor?.Red ?? 0,
                             DiffuseColorGreen = si.DiffuseColor?.Green ?? 0,
                             DiffuseColorBlue = si.DiffuseColor?.Blue ?? 0,
@@ -1207,7 +1207,7 @@ namespace Autodesk.GeometryUtilitiesService.Services
                     {
                         RenderStyleId = style.RenderStyleId ?? string.Empty,
                         UsedFor = (int)style.UsedFor,
-                        Transparency = (float)(style.Transparency ?? 0),
+                        Transparency = style.Transparency ?? 0,
                         DiffuseColorRed = style.DiffuseColor?.Red ?? 0,
                         DiffuseColorGreen = style.DiffuseColor?.Green ?? 0,
                         DiffuseColorBlue = style.DiffuseColor?.Blue ?? 0,
