@@ -52,16 +52,16 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
                     // then under its field name.
                     JObject? jObject = (JObject?)jsonToken;
 
-                    var (typeId1, jToken1) = jObject.LookupTypedProperty(DXTypes.Ids.ParamRange);
-                    var uRange = new ParamRange(typeId1, jToken1["range"]);
+                    var (rangeVersion, rangeToken) = jObject.LookupTypedProperty(DXTypes.Ids.ParamRange);
+                    var uRange = new ParamRange(rangeVersion, rangeToken["range"]);
 
-                    var (typeId2, jToken2) = jObject.LookupTypedProperty(DXTypes.Ids.Point3d);
-                    var center = new Math.Point3d(typeId2, jToken2["center"]);
+                    var (pointVersion, pointToken) = jObject.LookupTypedProperty(DXTypes.Ids.Point3d);
+                    var center = new Math.Point3d(pointVersion, pointToken["center"]);
 
                     // Normal and radius share the Vector3d group, so one lookup serves both.
-                    var (typeId3, jToken3) = jObject.LookupTypedProperty(DXTypes.Ids.Vector3d);
-                    var normal = new Math.Vector3d(typeId3, jToken3["normal"]);
-                    var radius = new Math.Vector3d(typeId3, jToken3["radius"]);
+                    var (vectorVersion, vectorToken) = jObject.LookupTypedProperty(DXTypes.Ids.Vector3d);
+                    var normal = new Math.Vector3d(vectorVersion, vectorToken["normal"]);
+                    var radius = new Math.Vector3d(vectorVersion, vectorToken["radius"]);
 
                     Data = new(center.Data, normal.Data, radius.Data)
                     {
@@ -138,22 +138,19 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
             };
 
             JObject jObject = new();
-            string paramRange = DXTypes.Ids.ParamRange.FullId;
-            jObject[paramRange] = new JObject()
+            jObject[DXTypes.Ids.ParamRange.FullId] = new JObject()
             {
                 ["range"] = uRange.ToChangeSetJSON(false)
             };
 
-            string center3d = DXTypes.Ids.Point3d.FullId;
-            jObject[center3d] = new JObject()
+            jObject[DXTypes.Ids.Point3d.FullId] = new JObject()
             {
                 ["center"] = center.ToChangeSetJSON(false)
             };
 
             // Both vectors must go into one object under one key; separate assignments to the same
             // key would overwrite each other.
-            string vector3d = DXTypes.Ids.Vector3d.FullId;
-            jObject[vector3d] = new JObject()
+            jObject[DXTypes.Ids.Vector3d.FullId] = new JObject()
             {
                 ["normal"] = normal.ToChangeSetJSON(false),
                 ["radius"] = radius.ToChangeSetJSON(false)

@@ -49,8 +49,8 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
             {
                 try
                 {
-                    var (typeId1, jToken1) = ((JObject)jsonToken).LookupTypedProperty(DXTypes.Ids.ParamRange);
-                    var uRange = new ParamRange(typeId1, jToken1["range"]);
+                    var (rangeVersion, rangeToken) = ((JObject)jsonToken).LookupTypedProperty(DXTypes.Ids.ParamRange);
+                    var uRange = new ParamRange(rangeVersion, rangeToken["range"]);
 
                     // The top level composite (only!) MUST contain ONLY the CurveArray.
                     // It is the designated wrapper for the curves containment hierarchy.
@@ -123,14 +123,12 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 
             // The output holds only the ParamRange group and the CurveArray property.
             JObject jObject = new();
-            string paramRange = DXTypes.Ids.ParamRange.FullId;
-            jObject[paramRange] = new JObject()
+            jObject[DXTypes.Ids.ParamRange.FullId] = new JObject()
             {
                 ["range"] = uRange.ToChangeSetJSON(false)
             };
 
-            string cArray = CurveArray.PropertyName;
-            jObject[cArray] = curveArray.ToHFDMArray("curves");
+            jObject[CurveArray.PropertyName] = curveArray.ToHFDMArray("curves");
 
             return jObject.ConditionallyType(TypeId, includeTypeId);
         }

@@ -93,9 +93,9 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.JSON
                 {
                     // StartsWith has already ensured a '<', so only a missing '>' triggers this
                     // error.
-                    int arrBrace = prop.Name.IndexOf('<');
-                    int startBrace = prop.Name.IndexOf('>');
-                    if (arrBrace == -1 || startBrace == -1) throw new ArgumentException("Badly formed array property.");
+                    int openBrace = prop.Name.IndexOf('<');
+                    int closeBrace = prop.Name.IndexOf('>');
+                    if (openBrace == -1 || closeBrace == -1) throw new ArgumentException("Badly formed array property.");
 
                     TypeId propTypeId = new TypeId(prop.Name);
                     if (typeId == propTypeId) return (propTypeId.Version, prop.Value);

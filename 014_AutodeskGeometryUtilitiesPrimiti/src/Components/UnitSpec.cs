@@ -56,10 +56,9 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Components
         internal override JObject ToChangeSetJSON(bool includeTypeId = false)
         {
             var j = new JObject();
-            var n = Units;
             // Writes the unit as the property name with an empty "unit" object, the shape the
             // parser reads back.
-            j[n] = new JObject
+            j[Units] = new JObject
             {
                 ["unit"] = new JObject()
             };

@@ -32,7 +32,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
                 // JSONParseException with the original exception as the inner exception.
                 try
                 {
-                    // Pass along the declared Type value in the ChangeSet format. [PERSIST-6316]
+                    // Pass along the declared Type value in the ChangeSet format.
                     var (paramRangeType, paramRangeToken) = ((JObject)jsonToken).LookupTypedProperty(DXTypes.Ids.ParamRange);
 
                     // Create ParamRange object.
@@ -118,8 +118,8 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 
                 Data.Knots.Clear();
                 // Parse knots
-                JArray knotArray = (JArray)jsonToken["knots"];
-                foreach (JToken knotToken in knotArray)
+                JArray valueArray = (JArray)jsonToken["knots"];
+                foreach (JToken knotToken in valueArray)
                 {
                     double knotVal = (double)knotToken;
                     Data.Knots.Add(knotVal);
@@ -127,12 +127,12 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 
                 Data.ControlPoints.Clear();
                 // Parse control points
-                knotArray = (JArray)jsonToken["controlPoints"];
+                valueArray = (JArray)jsonToken["controlPoints"];
                 // This uses the same whole-triple rule as the ChangeSet reader, so leftover values
                 // beyond the last full triple are ignored.
-                for (int i = 0; i < knotArray.Count - 2; i += 3)
+                for (int i = 0; i < valueArray.Count - 2; i += 3)
                 {
-                    Data.ControlPoints.Add(new Point3d((double)knotArray[i], (double)knotArray[i + 1], (double)knotArray[i + 2]));
+                    Data.ControlPoints.Add(new Point3d((double)valueArray[i], (double)valueArray[i + 1], (double)valueArray[i + 2]));
                 }
 
                 Data.Weights.Clear();

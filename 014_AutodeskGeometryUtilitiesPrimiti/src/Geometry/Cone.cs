@@ -228,11 +228,11 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
     public override bool Equals(object obj)
     {
       // Only another Cone can be equal; a Cylinder with the same fields is not.
-      var json = obj as Cone;
-      if (json == null) return false;
+      var other = obj as Cone;
+      if (other == null) return false;
       // Equality is delegated to the data type's == operator, so two objects that both hold null
       // Data compare equal.
-      return Data == json.Data;
+      return Data == other.Data;
     }
 
     /// <summary>

@@ -208,10 +208,10 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
     public override bool Equals(object obj)
     {
       // Only another Cylinder can be equal, never a Cone.
-      var json = obj as Cylinder;
-      if (json == null) return false;
+      var other = obj as Cylinder;
+      if (other == null) return false;
       // Uses the data type's == operator; two null-Data objects compare equal.
-      return Data == json.Data;
+      return Data == other.Data;
     }
 
     /// <summary>

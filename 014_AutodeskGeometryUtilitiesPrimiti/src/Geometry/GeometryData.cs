@@ -55,15 +55,15 @@ public class GeometryData : Geometry
             {
                  // The "geometry" object must hold exactly two properties: the platform changeset
                  // marker and the geometry type id, in either order.
-                 JObject callParameter = jsonToken["geometry"] as JObject;
-                 if (callParameter == null)
+                 JObject geometryObject = jsonToken["geometry"] as JObject;
+                 if (geometryObject == null)
                     throw new JSONParseException($"Error parsing geometry type from \"{GetType().Name}\".");
                  // Anything other than two properties is rejected, so neither name can be absent
                  // and no extra entry is allowed.
-                 if (callParameter.Properties().Count() != 2)
+                 if (geometryObject.Properties().Count() != 2)
                     throw new JSONParseException($"Error parsing geometry type from \"{GetType().Name}\".");
-                 var callName =  callParameter.Properties().ElementAt(0);
-                 var geomName =  callParameter.Properties().ElementAt(1);
+                 var callName =  geometryObject.Properties().ElementAt(0);
+                 var geomName =  geometryObject.Properties().ElementAt(1);
                  // Whichever of the two property names is not the platform changeset marker
                  // becomes the geometry type id. If neither is the marker, the first name is used.
                  GeometryTypeId = DXTypes.Ids.AdskPlatformChangeset == callName.Name ? new TypeId(geomName.Name) : new TypeId(callName.Name);           

@@ -48,8 +48,8 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 					{
 						// Both bounds sit under the Float64 full id, so low and high share one
 						// wrapper object.
-						double high = (double)(double)jsonToken[Float64.FullId]["high"];
-						double low = (double)(double)jsonToken[Float64.FullId]["low"];
+						double high = (double)jsonToken[Float64.FullId]["high"];
+						double low = (double)jsonToken[Float64.FullId]["low"];
 						// Version 1.0.0 stores the range type under the generic key "enum<Enum>"
 						// as an integer.
 						APIParamRange.RangeType rangeType = (APIParamRange.RangeType)(int)jsonToken["enum<Enum>"]["type"];
@@ -64,8 +64,8 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 				case "2.0.0":
 					try
 					{
-						double high = (double)(double)jsonToken[Float64.FullId]["high"];
-						double low = (double)(double)jsonToken[Float64.FullId]["low"];
+						double high = (double)jsonToken[Float64.FullId]["high"];
+						double low = (double)jsonToken[Float64.FullId]["low"];
 						// Version 2.0.0 names the enum key after the ParamRangeType full id; the
 						// value is still the integer of the enum.
 						APIParamRange.RangeType rangeType = (APIParamRange.RangeType)(int)jsonToken[$"enum<{ParamRangeType.FullId}>"]["type"];
@@ -92,8 +92,8 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 				// JSONParseException below.
 				if (Enum.TryParse((string)jsonToken["type"], out rangeType))
 				{
-					double high = (double)(double)jsonToken["high"];
-					double low = (double)(double)jsonToken["low"];
+					double high = (double)jsonToken["high"];
+					double low = (double)jsonToken["low"];
 
 					Data = new APIParamRange(rangeType, low, high);
 				}
