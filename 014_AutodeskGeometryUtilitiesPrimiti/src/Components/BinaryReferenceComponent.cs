@@ -59,8 +59,8 @@ public class BinaryReferenceComponent : Base
     ///<inheritdoc/>
     internal override void ParseChangeSetJSON(string version, JToken jsonToken)
     {
-        if (version == "1.0.0" ||
-            version == "2.0.0")
+        if (version == VERSION_1_0_0 ||
+            version == VERSION_2_0_0)
         {
             try
             {

@@ -77,8 +77,8 @@ public class GeometryContainer : BinaryGeometry
 
         // Versions 1.0.0 and 2.0.0 share one layout; any other version string is rejected, not
         // parsed on a best-effort basis.
-        if (version == "1.0.0" ||
-            version == "2.0.0")
+        if (version == VERSION_1_0_0 ||
+            version == VERSION_2_0_0)
         {
             try
             {

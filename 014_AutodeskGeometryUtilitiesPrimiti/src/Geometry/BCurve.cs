@@ -26,7 +26,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
         {
             // Only these two versions are read, and both use the same layout. Any other version
             // throws JSONVersionException, which is not wrapped in JSONParseException.
-            if (version == "1.0.0" || version == "2.0.0")
+            if (version == VERSION_1_0_0 || version == VERSION_2_0_0)
             {
                 // Every failure inside, including missing keys and failed casts, surfaces as
                 // JSONParseException with the original exception as the inner exception.

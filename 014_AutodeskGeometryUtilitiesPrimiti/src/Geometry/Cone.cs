@@ -58,7 +58,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
     {
       // Only schema versions 1.0.0 and 2.0.0 are accepted; any other string, including null, falls
       // to the else branch and raises JSONVersionException rather than JSONParseException.
-      if (version == "1.0.0" || version == "2.0.0")
+      if (version == VERSION_1_0_0 || version == VERSION_2_0_0)
       {
         // Any failure inside this block, such as a missing property, a wrong token type or a
         // failed cast to double, is rewrapped as JSONParseException with the original kept as the
@@ -85,7 +85,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
           // The scale is named "uCoordScale" in 1.0.0 and "genCoordScale" in 2.0.0; reading the
           // wrong name yields a null token and the cast throws, which the catch turns into a parse
           // error.
-          var uCoordScale = version == "1.0.0" ? (double)jsonToken[Ids.Float64.FullId]["uCoordScale"] : (double)jsonToken[Ids.Float64.FullId]["genCoordScale"];
+          var uCoordScale = version == VERSION_1_0_0 ? (double)jsonToken[Ids.Float64.FullId]["uCoordScale"] : (double)jsonToken[Ids.Float64.FullId]["genCoordScale"];
           var data = new GeometryUtilities.PrimitivesAPI.Cone(center.Data, axis.Data, radius.Data, angle, uCoordScale);
           // Ranges are set after construction, so the constructor's own range values are
           // overwritten by the parsed ones.

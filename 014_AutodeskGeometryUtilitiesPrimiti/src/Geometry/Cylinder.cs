@@ -58,7 +58,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
     {
       // Only schema versions 1.0.0 and 2.0.0 are accepted; any other string falls to the else
       // branch and raises JSONVersionException.
-      if (version == "1.0.0" || version == "2.0.0")
+      if (version == VERSION_1_0_0 || version == VERSION_2_0_0)
       {
         // Any failure while reading parts, such as a missing property or a failed double cast, is
         // rewrapped as JSONParseException with the cause as the inner exception.
@@ -78,7 +78,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
           var radius = new Math.Vector3d(vpJson.schemaVersion, vpJson.value["radius"]);
           // A cylinder has no angle; only the scale sits under Float64, named "uCoordScale" in
           // 1.0.0 and "genCoordScale" in 2.0.0.
-          var uCoordScale = version == "1.0.0" ? (double)jsonToken[Ids.Float64.FullId]["uCoordScale"] : (double)jsonToken[Ids.Float64.FullId]["genCoordScale"];
+          var uCoordScale = version == VERSION_1_0_0 ? (double)jsonToken[Ids.Float64.FullId]["uCoordScale"] : (double)jsonToken[Ids.Float64.FullId]["genCoordScale"];
           var data = new GeometryUtilities.PrimitivesAPI.Cylinder(center.Data, axis.Data, radius.Data, uCoordScale);
           // Parsed ranges overwrite whatever ranges the constructor set.
           data.URange = uRange.Data; data.VRange = vRange.Data;

@@ -77,7 +77,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
             // Versions 1.0.0 and 2.0.0 share one ellipse layout, so both go through the same path.
             // Any other version string, including null, throws JSONVersionException before any
             // token is read.
-            if (version == "1.0.0" || version == "2.0.0")
+            if (version == VERSION_1_0_0 || version == VERSION_2_0_0)
             {
                 try
                 {

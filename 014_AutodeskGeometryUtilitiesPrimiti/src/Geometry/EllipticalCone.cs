@@ -71,7 +71,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
         {
             // Both versions are accepted, but they name the generator scale differently (see
             // below). Any other version throws JSONVersionException.
-            if (version == "1.0.0" || version == "2.0.0")
+            if (version == VERSION_1_0_0 || version == VERSION_2_0_0)
             {
                 try
                 {
@@ -103,7 +103,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
                     // Version 1.0.0 stores this value as "uCoordScale" and 2.0.0 as
                     // "genCoordScale". Each version reads only its own key, so a document whose
                     // key does not match its version fails to parse.
-                    double genCoordScale = version == "1.0.0"
+                    double genCoordScale = version == VERSION_1_0_0
                         ? (double)jsonToken[JSON.DXTypes.Ids.Float64.FullId]["uCoordScale"]
                         : (double)jsonToken[JSON.DXTypes.Ids.Float64.FullId]["genCoordScale"];
 

@@ -59,7 +59,7 @@ public class EllipticalCylinder : Surface
     {
         // Version "1.0.0" and "2.0.0" share one layout except for the name of the coordinate scale
         // field; any other version string is rejected below without touching the token.
-        if (version == "1.0.0" || version == "2.0.0")
+        if (version == VERSION_1_0_0 || version == VERSION_2_0_0)
         {
             try
             {
@@ -84,7 +84,7 @@ public class EllipticalCylinder : Surface
                 double ratio = (double)jsonToken[DXTypes.Ids.Float64.FullId]["radiusRatio"];
                 // The same scale value is stored as "uCoordScale" in 1.0.0 and as "genCoordScale"
                 // in 2.0.0; a missing field fails the double cast and becomes a parse error.
-                double scale = version == "1.0.0" ?
+                double scale = version == VERSION_1_0_0 ?
                     (double)jsonToken[DXTypes.Ids.Float64.FullId]["uCoordScale"] :
                     (double)jsonToken[DXTypes.Ids.Float64.FullId]["genCoordScale"];
 

@@ -49,8 +49,8 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 			// reads differ by version.
 			switch (version)
 			{
-				case "1.0.0":
-				case "2.0.0":
+				case VERSION_1_0_0:
+				case VERSION_2_0_0:
 					try
 					{
 						JObject jObject = (JObject)jsonToken;

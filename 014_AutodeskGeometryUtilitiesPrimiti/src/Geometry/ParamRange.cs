@@ -43,7 +43,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 		{
 			switch (version)
 			{
-				case "1.0.0":
+				case VERSION_1_0_0:
 					try
 					{
 						// Both bounds sit under the Float64 full id, so low and high share one
@@ -61,7 +61,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 					}
 					break;
 
-				case "2.0.0":
+				case VERSION_2_0_0:
 					try
 					{
 						double high = (double)jsonToken[Float64.FullId]["high"];

@@ -42,8 +42,8 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 		{
 			switch (version)
 			{
-				case "1.0.0":
-				case "2.0.0":
+				case VERSION_1_0_0:
+				case VERSION_2_0_0:
 					try
 					{
 						JObject jObject = (JObject)jsonToken;

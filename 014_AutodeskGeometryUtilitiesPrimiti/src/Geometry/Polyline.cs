@@ -43,7 +43,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
 
       // Only versions 1.0.0 and 2.0.0 are read, and both share one layout; any other version
       // throws a version exception instead of a parse exception.
-      if (version == "1.0.0" || version == "2.0.0")
+      if (version == VERSION_1_0_0 || version == VERSION_2_0_0)
       {
         try
         {

@@ -41,7 +41,7 @@ namespace Autodesk.GeometryUtilities.PrimitivesAPI.IO.Geometry
     internal override void ParseChangeSetJSON(string version, JToken jsonToken)
     {
       #region v1.0.0, v2.0.0
-      if (version == "1.0.0" || version == "2.0.0")
+      if (version == VERSION_1_0_0 || version == VERSION_2_0_0)
       {
         try
         {
