@@ -351,12 +351,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI
             {
                 // Instances sharing a parent keep their depth-first order and follow that parent
                 // immediately.
-                combined.Add(spec);
-                if (instanceByInstanceOfId.TryGetValue(spec.ID, out List<InstanceSpec>? instanceList))
-                {
-                    foreach (var inst in instanceList!)
-                        AddWithInstances(inst, instanceByInstanceOfId, combined);
-                }
+                AddWithInstances(spec, instanceByInstanceOfId, combined);
             }
 
             sortedNonInstanceList.Clear();
