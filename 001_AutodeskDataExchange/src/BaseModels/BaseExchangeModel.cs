@@ -534,7 +534,12 @@ namespace Autodesk.DataExchange.BaseModels
             this.writer = writer;
             if (writer != null)
             {
+                // Creation started event bubbles
+                writer.BeforeCreateExchange -= ExchangeCreationStartedEventHandler;
                 writer.BeforeCreateExchange += ExchangeCreationStartedEventHandler;
+
+                // Created event bubbles
+                writer.AfterCreateExchange -= ExchangeCreatedEventHandler;
                 writer.AfterCreateExchange += ExchangeCreatedEventHandler;
             }
         }
@@ -612,15 +617,7 @@ namespace Autodesk.DataExchange.BaseModels
         public BaseReadWriteExchangeModel(IClient client) : base(client)
         {
             reader = new ExchangeReader(client);
-            writer = new ExchangeWriter(client) { RequestBuilder = GetExchangeRequest };
-
-            // Creation started event bubbles
-            writer.BeforeCreateExchange -= ExchangeCreationStartedEventHandler;
-            writer.BeforeCreateExchange += ExchangeCreationStartedEventHandler;
-
-            // Created event bubbles
-            writer.AfterCreateExchange -= ExchangeCreatedEventHandler;
-            writer.AfterCreateExchange += ExchangeCreatedEventHandler;
+            SetWriter(new ExchangeWriter(client) { RequestBuilder = GetExchangeRequest });
 
             // Modified exchange event bubbles
             if (null != EventsController)

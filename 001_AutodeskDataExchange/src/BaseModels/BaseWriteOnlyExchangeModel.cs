@@ -36,6 +36,8 @@ namespace Autodesk.DataExchange.BaseModels
             this.writer = writer;
             if (writer != null)
             {
+                // Removing each handler before adding it keeps it from being attached twice, so each
+                // subscriber is notified only once per creation.
                 writer.BeforeCreateExchange -= ExchangeCreationStarted;
                 writer.BeforeCreateExchange += ExchangeCreationStarted;
                 writer.AfterCreateExchange -= AfterExchangeCreatedEventHandler;
@@ -152,13 +154,7 @@ namespace Autodesk.DataExchange.BaseModels
         {
             // A default writer is built here. SetWriter can later replace it, moving the handlers
             // from this instance to the new writer so creation notices still reach this model's events.
-            writer = new ExchangeWriter(client) { RequestBuilder = GetExchangeRequest };
-            // Removing each handler before adding it keeps it from being attached twice, so each
-            // subscriber is notified only once per creation.
-            writer.BeforeCreateExchange -= ExchangeCreationStarted;
-            writer.BeforeCreateExchange += ExchangeCreationStarted;
-            writer.AfterCreateExchange -= AfterExchangeCreatedEventHandler;
-            writer.AfterCreateExchange += AfterExchangeCreatedEventHandler;
+            SetWriter(new ExchangeWriter(client) { RequestBuilder = GetExchangeRequest });
         }
 
         /// <summary>
