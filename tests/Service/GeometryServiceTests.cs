@@ -272,13 +272,24 @@ public class GeometryServiceTests : IClassFixture<GeometryServiceFixture>
             } } }
         });
         Assert.True(SpinWait.SpinUntil(() => ServiceProcess.HasChildProcess(_f.Service.Process.Id), 10000));
-        // The child shows up a moment before ProcessManager tracks it.
-        await Task.Delay(300);
+        // A second call waits for the first; the cancel is the running call's, not the waiting one's.
+        var waiting = _client.ConvertSourcesAsync(new ConvertSourcesRequest
+        {
+            Context = new ConversionContext { OutputDirectory = _f.NewFolder() },
+            Specs = { new ConversionSpecItem { ExchangeSpec = new ExchangeSpecMsg
+            {
+                Exchange = new ExchangeInfo { CollectionId = "c", ExchangeId = GeometryServiceFixture.ExchangeId, AccessToken = "t" },
+                TargetFormat = DataFormat.Obj
+            } } }
+        });
+        // The child shows up a moment before ProcessManager tracks it, and the second call needs a moment to arrive.
+        await Task.Delay(500);
 
         Assert.True(_client.CancelTranslation(new CancelTranslationRequest()).Acknowledged);
         var response = await call.ResponseAsync.WaitAsync(TimeSpan.FromSeconds(30));
         Assert.False(response.Success);
         Assert.Empty(response.Results);
+        Assert.True((await waiting.ResponseAsync.WaitAsync(TimeSpan.FromSeconds(30))).Success);
     }
 
     [Fact]

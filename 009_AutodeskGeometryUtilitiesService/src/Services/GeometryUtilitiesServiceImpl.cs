@@ -730,6 +730,9 @@ namespace Autodesk.GeometryUtilitiesService.Services
 
         private Task<T> Execute<T>(Func<CancellationToken, T> action, Func<Exception, T> onError, ServerCallContext context)
         {
+            // The operation registers as the active one only once it holds the serial lock, so a
+            // waiting call neither replaces nor disposes the running call's source.
+            using var scope = _lock.EnterScope();
             var ct = BeginCancellableOperation(context);
             // Cancelling stops the translator processes the operation waits on, so that it returns.
             using var stopTranslators = ct.Register(ProcessManager.CancelAll);
@@ -738,7 +741,6 @@ namespace Autodesk.GeometryUtilitiesService.Services
             try
             {
                 ct.ThrowIfCancellationRequested();
-                using var scope = _lock.EnterScope();
                 return Task.FromResult(action(ct));
             }
             catch (OperationCanceledException)
