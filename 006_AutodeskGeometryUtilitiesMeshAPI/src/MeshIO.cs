@@ -165,8 +165,7 @@ namespace Autodesk.GeometryUtilities.MeshAPI
                     {
                         throw new MeshException("Error in RunGeometryToolkit for batch writing");
                     }
-                    // Per-mesh errors reported here do not raise an exception; only a failed
-                    // toolkit run does.
+                    // A mesh the toolkit reports an error for raises it, as a single write does.
                     var perMesh = ScanToolkitResponseBatch(responseJson);
                     if (perMesh.Count > 0)
                     {
@@ -178,7 +177,7 @@ namespace Autodesk.GeometryUtilities.MeshAPI
                             }
                             if (entry.ErrorMessage != null)
                             {
-                                continue;
+                                throw new MeshException($"Toolkit error for {identifiers[i]}: {entry.ErrorMessage}");
                             }
                         }
                     }

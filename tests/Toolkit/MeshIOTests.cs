@@ -92,6 +92,15 @@ public class MeshIOTests : IDisposable
     }
 
     [Fact]
+    public void BatchWriteThatTheToolkitFailsForAMeshThrowsMeshException()
+    {
+        var path = Path.Combine(dir, "missing", "one.ttmesh");
+
+        // Returned as if written before the toolkit's error for the mesh was raised.
+        Assert.Throws<MeshException>(() => new List<(Mesh, string)> { (Square("one", 0), path) }.WriteTo());
+    }
+
+    [Fact]
     public void MeshBinaryRoundTripIsByteIdentical()
     {
         var bytes = MeshBinarySerializer.SerializeToBytes(Square("square"));
