@@ -152,7 +152,7 @@ internal unsafe partial class Module1
     [DllImport(NativeLibrary)]
     internal static extern Autodesk.Platform.Schema.Version.PreRelease* GetRangePreRelease(Autodesk.Platform.Schema.Version.Range* range);
     [DllImport(NativeLibrary)]
-    internal static extern void hcn(Autodesk.Platform.Schema.Version.PreRelease* native, ForgeParametersCLR.Version.PreRelease result);
+    internal static extern void hcn(Autodesk.Platform.Schema.Version.PreRelease* native, ref ForgeParametersCLR.Version.PreRelease result);
 
     // standard library: memory
     [DllImport(NativeLibrary)]

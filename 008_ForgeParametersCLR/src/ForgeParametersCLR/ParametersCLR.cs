@@ -1009,9 +1009,8 @@ namespace ForgeParametersCLR
             public static unsafe PreRelease CreateMgd(Autodesk.Platform.Schema.Version.PreRelease* native)
             {
                 PreRelease result = null;
-                // result is passed by value and nothing assigns it after the call, so this method
-                // returns null unless hcn's signature differs from how it is called here.
-                Module1.hcn(native, result);
+                // hcn sets result to the managed copy of the native tags.
+                Module1.hcn(native, ref result);
                 return result;
             }
 
@@ -1177,10 +1176,8 @@ namespace ForgeParametersCLR
             {
                 Autodesk.Platform.Schema.Version.PreRelease* nativeTags = Module1.GetRangePreRelease(native);
                 PreRelease preRelease = null;
-                // The PreRelease local passed to hcn is a reference held in a local, so anything
-                // hcn builds cannot be seen here; the Range is built from whatever preRelease
-                // still holds, null unless hcn changes it through other means.
-                Module1.hcn(nativeTags, preRelease);
+                // hcn sets preRelease to the managed copy of the range's native tags.
+                Module1.hcn(nativeTags, ref preRelease);
                 // The field order here must match the private constructor: major, minor, patch,
                 // pre-release, then criterion.
                 return new Range(Module1.GetRangeMajor(native), Module1.GetRangeMinor(native), Module1.GetRangePatch(native), preRelease, Module1.GetRangeCriteria(native));
