@@ -60,7 +60,7 @@ public static class SeamBuilder
         Vector3d Ydir = (N * Xdir).Unit;
 
         // A negative major radius marks the inner part of a self-intersecting torus, which gets a
-        // bounded U range and a pole-to-pole edge.
+        // bounded V range and a pole-to-pole edge.
         bool hasNegativeMajorRadius = t.MajorRadius < 0.0;
         bool isHorn = !hasNegativeMajorRadius && majorR < minorR;
         // A cusp torus, where the major radius equals the minor radius within 1e-10, touches
@@ -73,8 +73,8 @@ public static class SeamBuilder
             // The angle at which the tube reaches the axis; for example, a major radius of 1 and a
             // minor radius of 2 give acos(0.5), which is 60 degrees.
             double theta = System.Math.Acos(majorR / minorR);
-            t.URange = new ParamRange(ParamRange.RangeType.Complete, -theta, theta);
-            t.VRange = new ParamRange(ParamRange.RangeType.Complete, -System.Math.PI, System.Math.PI);
+            t.URange = new ParamRange(ParamRange.RangeType.Complete, -System.Math.PI, System.Math.PI);
+            t.VRange = new ParamRange(ParamRange.RangeType.Complete, -theta, theta);
 
             // The poles are where the tube crosses the axis, minorR times sin(theta) above and
             // below the center.
@@ -200,6 +200,9 @@ public static class SeamBuilder
         // The seam runs from the south pole to the north pole as a half meridian in the plane of
         // the axis and the radius.
         var circleMid = new Circle(center, (A * s.Radius.Unit).Unit, s.Radius);
+        // With this normal the circle is at the south pole a quarter turn from its radius and at
+        // the north pole three quarters, so the half between them is the seam.
+        circleMid.Range = new ParamRange(ParamRange.RangeType.Complete, System.Math.PI / 2.0, 3.0 * System.Math.PI / 2.0);
 
         Edge eMid = body.AddEdge(circleMid, poleS, poleN, false);
 

@@ -131,6 +131,33 @@ public class BRepTests : IDisposable
         {
             Assert.Equal(0, DistanceToSurface(surface, vertex.Position), 9);
         }
+        // Each seam arc runs from its edge's first vertex to its second; a default range is the full circle.
+        foreach (var edge in body.Edges)
+        {
+            var circle = (Circle)edge.Geometry;
+            Assert.Equal(0, (PointOn(circle, circle.Range.Low) - edge.Vertex1.Position).Magnitude, 9);
+            Assert.Equal(0, (PointOn(circle, circle.Range.High) - edge.Vertex2.Position).Magnitude, 9);
+        }
+    }
+
+    static Point3d PointOn(Circle circle, double angle) =>
+        circle.Center + circle.Radius * Math.Cos(angle) + (circle.Normal.Unit * circle.Radius) * Math.Sin(angle);
+
+    [Fact]
+    public void InnerPartOfASelfIntersectingTorusTurnsFullyAroundItsAxisAsTheHornDoes()
+    {
+        var horn = new Torus(new Point3d(1, 1, 1), Vector3d.ZAxis, 1, 2, Vector3d.XAxis, false);
+        var inner = new Torus(new Point3d(1, 1, 1), Vector3d.ZAxis, -1, 2, Vector3d.XAxis, true);
+        var body = new Body();
+        body.AddFace(horn, false);
+        body.AddFace(inner, false);
+
+        SeamBuilder.AddSeamsForPeriodicFaces(body);
+
+        // U is the turn around the axis, V the angle along the tube, which the poles bound.
+        Assert.Equal(2 * Math.PI, horn.URange.High - horn.URange.Low, 9);
+        Assert.Equal(2 * Math.PI, inner.URange.High - inner.URange.Low, 9);
+        Assert.Equal(Math.Acos(0.5), inner.VRange.High, 9);
     }
 
     static double DistanceToSurface(Surface surface, Point3d p)
