@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -204,6 +205,32 @@ namespace Tests.Conversion
             var readInstance = Assert.IsType<InstanceSpec>(read.Sources.Single());
             Assert.Equal("part.ttmesh", ((FileSourceSpec)readInstance.InstanceOf).Path);
             Assert.Equal(new[] { "p1" }, readInstance.Properties);
+        }
+
+        [Fact]
+        public void TimePropertyWrittenUnderOneCultureReadsBackWholeUnderAnother()
+        {
+            var time = new DateTime(2026, 12, 18, 10, 20, 30, DateTimeKind.Utc).AddTicks(1234567);
+            var multi = new MultiSourceSpec { ID = "root", LengthUnits = UnitType.MilliMeter };
+            multi.Properties.Add(new PropertySingle("t", "Made", new ValueTime(time)));
+            multi.Sources.Add(new InstanceSpec { ID = "i1", InstanceOf = new FileSourceSpec { ID = "f1", Path = "part.ttmesh" } });
+            var path = Path.Combine(_dir, "timed.json");
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                SourceSpecUtil.WriteToJsonFile(multi, path, "tests");
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                var read = ((ValueTime)((PropertySingle)SourceSpecUtil.ReadFromJsonFile(path).Properties["t"]).Value).Value;
+
+                // Was written as "18.12.2026 10:20:30", which en-US does not parse: the value stayed unset.
+                Assert.Equal(time, read);
+                Assert.Equal(DateTimeKind.Utc, read.Kind);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryUtilities.ConversionAPI.Properties
@@ -23,20 +24,22 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Properties
 
         internal override JObject ToJSON()
         {
-            // The time is written with the current culture's default format, and FromJSON parses
-            // it back with the same culture's rules.
+            // The time is written in the round-trip format, which keeps its ticks and kind and
+            // reads back the same under any culture.
             return new JObject
             {
                 ["type"] = "TIME",
-                ["value"] = Value.ToString()
+                ["value"] = Value.ToString("o", CultureInfo.InvariantCulture)
             };
         }
 
         internal override void FromJSON(JObject jObj)
         {
             // A value that cannot be parsed leaves Value unchanged. No Kind is forced on the
-            // result.
-            if (jObj?["value"] is not null && DateTime.TryParse(jObj["value"].ToString(), out var dateTime))
+            // result. The JSON reader may already have read the text as a date.
+            if (jObj?["value"]?.Type == JTokenType.Date)
+                Value = (DateTime)jObj["value"];
+            else if (jObj?["value"] is not null && DateTime.TryParse(jObj["value"].ToString(), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var dateTime))
                 Value = dateTime;
         }
     }
