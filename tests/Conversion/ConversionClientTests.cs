@@ -284,6 +284,27 @@ namespace Tests.Conversion
         }
 
         [Fact]
+        public void AFailedConversionLeavesNoWatcherToDeleteOutputsOnALaterCancel()
+        {
+            var client = new Client(Out);
+            var context = (FullContext)client.Context;
+            // The translator hangs and is stopped at its timeout, which fails the conversion.
+            context.TranslationCancellationTesting = true;
+            context.TranslatorFileTimeoutPeriod = 1;
+            context.TranslatorFileRetryCount = 0;
+            context.CancellationTokenSource = new CancellationTokenSource();
+            var earlier = Path.Combine(Out, "two.obj");
+            File.WriteAllText(earlier, "an earlier output");
+            var spec = new AssetConversionSpec { Source = new FileSourceSpec { Path = TwoObjectObj() }, TargetFormat = DataFormat.OBJ };
+
+            Assert.Throws<GeometryConversionException>(() => client.ConvertSources(new[] { spec }));
+            context.CancellationTokenSource.Cancel();
+            Thread.Sleep(500);
+
+            Assert.True(File.Exists(earlier));
+        }
+
+        [Fact]
         public void CancelledConversionRemovesItsOutput()
         {
             var client = new Client(Out);

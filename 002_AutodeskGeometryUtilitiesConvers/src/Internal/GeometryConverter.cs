@@ -129,6 +129,8 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                     // still be running their own translator processes.
                     ProcessManager.CancelAll();
                     context.Logger.Log(Logger.Level.Error, string.Format(LogMessages.GeometryExchangeUnexpectedErrorLog, e));
+                    translationsFinished = true;
+                    monitorTranslationThread?.Wait();
                     throw new GeometryConversionException(LogMessages.GeometryExchangeUnexpectedError, e);
                 }
             }
@@ -172,12 +174,13 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                 {
                     ProcessManager.CancelAll();
                     context.Logger.Log(Logger.Level.Error, string.Format(LogMessages.GeometryExchangeUnexpectedErrorLog, e));
+                    translationsFinished = true;
+                    monitorTranslationThread?.Wait();
                     throw new GeometryConversionException(LogMessages.GeometryExchangeUnexpectedError, e);
                 }
                 
             }
-            // This runs only when no exception escaped. After a failure the monitor keeps polling
-            // until the token is cancelled, and is never waited on.
+            // The catches above do the same before they throw, so no monitor outlives the batch.
             translationsFinished = true;
             // Waiting here makes sure the monitor has returned before the results are handed back.
             // That wait ends only once the flag is seen or the token is cancelled.
