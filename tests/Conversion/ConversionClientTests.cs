@@ -283,6 +283,29 @@ namespace Tests.Conversion
             Assert.Throws<OutputDirectoryException>(() => client.ConvertSources(new[] { spec }));
         }
 
+        [Theory]
+        [InlineData("mesh", DataFormat.TTMESH, DataFormat.OBJ, "tri.ttmesh")]
+        [InlineData("body", DataFormat.SMB, DataFormat.OBJ, "ball.smb")]
+        [InlineData("obj", DataFormat.TTMESH, DataFormat.Mesh, "two.ttmesh")]
+        public void AnOutputIsNotTakenForTheIntermediateFileOfAnotherConversion(string source, DataFormat first, DataFormat second, string output)
+        {
+            SourceSpec Source()
+            {
+                if (source == "obj")
+                    return new FileSourceSpec { Path = TwoObjectObj() };
+                if (source == "mesh")
+                    return new GeometrySourceSpec { ID = "tri", GeometryData = Triangle() };
+                var body = new Body();
+                body.AddFace(new Sphere(new Point3d(0, 0, 0), new Vector3d(1, 0, 0), new Vector3d(0, 0, 1)), false);
+                return new GeometrySourceSpec { ID = "ball", GeometryData = body };
+            }
+
+            new Client(Out).ConvertSources(new[] { first, second }.Select(format => new AssetConversionSpec { Source = Source(), TargetFormat = format }).ToList());
+
+            // The second conversion wrote its intermediate file over the first one's output, then deleted it.
+            Assert.True(File.Exists(Path.Combine(Out, output)));
+        }
+
         [Fact]
         public void AFailedConversionLeavesNoWatcherToDeleteOutputsOnALaterCancel()
         {

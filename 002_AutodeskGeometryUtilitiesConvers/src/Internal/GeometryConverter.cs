@@ -540,6 +540,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
             
             // First pass: Collect meshes and their intermediate TTMESH paths
             var meshOutputsList = new List<(Mesh mesh, string outputPath, AssetConversionSpec originalConversion)>();
+            string intermediateFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             
             foreach (var conversion in conversions)
             {
@@ -552,9 +553,9 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                 if (conversion.Source is GeometrySourceSpec geomSource && geomSource.GeometryData is Mesh mesh)
                 {
                     // The intermediate file takes the output stem, e.g. "part.step" gives
-                    // "part.ttmesh" in the output directory. Two outputs with the same stem would
-                    // write to the same intermediate file.
-                    string intermediateTtmeshPath = Path.Combine(context.OutputDirectory, Path.GetFileNameWithoutExtension(conversion.OutputFile) + ".ttmesh");
+                    // "part.ttmesh", in a folder of its own, so that it is neither an output
+                    // nor another conversion's intermediate file.
+                    string intermediateTtmeshPath = Path.Combine(intermediateFolder, Path.GetFileNameWithoutExtension(conversion.OutputFile) + ".ttmesh");
                     meshOutputsList.Add((mesh, intermediateTtmeshPath, conversion));
                 }
             }
@@ -571,6 +572,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
             try
             {
                 // Write all Meshes to intermediate TTMESH files in one call
+                Directory.CreateDirectory(intermediateFolder);
                 MeshIO.WriteTo(meshOutputsList.Select(x => (x.mesh, x.outputPath)).ToList());
                 
                 // Build intermediate conversions for the DesignTranslator call (multi-source conversion)
@@ -639,6 +641,10 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                     {
                         File.Delete(intermediateTtmeshPath);
                     }
+                }
+                if (Directory.Exists(intermediateFolder))
+                {
+                    Directory.Delete(intermediateFolder, true);
                 }
             }
             
@@ -765,6 +771,9 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
             
             // Second pass: Convert source files to TTMESH batch
             List<AssetConversionSpec> intermediateConversions = new List<AssetConversionSpec>();
+            // The translator writes the intermediate files into a folder of their own, so that a
+            // TTMESH output of the same source in the output directory is not taken for one.
+            string intermediateFolder = Directory.CreateTempSubdirectory().FullName;
             
             try
             {
@@ -782,6 +791,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                 
                 // Convert all source files to TTMESH in batch (single DesignTranslator call)
                 var converterOptions = new ConverterOptions(context, intermediateConversions);
+                ((FileConsumerOptions)converterOptions.ConsumerOptions).OutputFolder = intermediateFolder;
                 string infoString = null;
                 var success = RunDesignTranslator(context, converterOptions, Translator.FileInfoSettingOption.Summary, ref infoString);
                 
@@ -812,7 +822,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                     {
                         // Index i is valid because intermediateConversions, conversions and
                         // targets were all built in the same order, one entry per input.
-                        successfulConversions.Add((ttmeshTargetSpec.Path, conversions[i], (GeometryTargetSpec)targets[i]));
+                        successfulConversions.Add((Path.Combine(intermediateFolder, Path.GetFileName(ttmeshTargetSpec.Path)), conversions[i], (GeometryTargetSpec)targets[i]));
                     }
                 }
                 
@@ -860,12 +870,13 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                 {
                     // The path is rebuilt from the intermediate spec's OutputFile. It has to match
                     // the path the translator wrote, or the temporary TTMESH is left on disk.
-                    var filePath = Path.Combine(context.OutputDirectory, conversion.OutputFile);
+                    var filePath = Path.Combine(intermediateFolder, conversion.OutputFile);
                     if (File.Exists(filePath))
                     {
                         File.Delete(filePath);
                     }
                 }
+                Directory.Delete(intermediateFolder, true);
             }
             
             return targets;
@@ -919,6 +930,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
             
             // First pass: Collect bodies and their intermediate SMB paths
             var bodyOutputsList = new List<(Body body, string outputPath, AssetConversionSpec originalConversion)>();
+            string intermediateFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             
             foreach (var conversion in conversions)
             {
@@ -931,9 +943,9 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                 if (conversion.Source is GeometrySourceSpec geomSource && geomSource.GeometryData is Body body)
                 {
                     // The intermediate file takes the output stem with ".smb", e.g. "part.step"
-                    // gives "part.smb"; outputs that share a stem share the same intermediate
-                    // file.
-                    string intermediateSMBPath = Path.Combine(context.OutputDirectory, Path.GetFileNameWithoutExtension(conversion.OutputFile) + ".smb");
+                    // gives "part.smb", in a folder of its own, so that it is neither an output
+                    // nor another conversion's intermediate file.
+                    string intermediateSMBPath = Path.Combine(intermediateFolder, Path.GetFileNameWithoutExtension(conversion.OutputFile) + ".smb");
                     bodyOutputsList.Add((body, intermediateSMBPath, conversion));
                 }
             }
@@ -956,7 +968,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                     try
                     {
                         string assemblyFileName = Path.GetFileNameWithoutExtension(intermediateSMBPath);
-                        var saveOptions = new BRepSaveOptions { OutputDirectory = context.OutputDirectory };
+                        var saveOptions = new BRepSaveOptions { OutputDirectory = intermediateFolder };
                         
                         IO.BRepToAsmFile(body, assemblyFileName, saveOptions);
                         
@@ -1030,6 +1042,10 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                         File.Delete(intermediateSMBPath);
                     }
                 }
+                if (Directory.Exists(intermediateFolder))
+                {
+                    Directory.Delete(intermediateFolder, true);
+                }
             }
             
             return targets;
@@ -1096,6 +1112,8 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
             
             // Second pass: Convert source files to SMB batch
             List<AssetConversionSpec> intermediateConversions = new List<AssetConversionSpec>();
+            // As for meshes, the intermediate SMB files are written into a folder of their own.
+            string intermediateFolder = Directory.CreateTempSubdirectory().FullName;
             try
             {
                 // Convert all source files to SMB in batch
@@ -1112,6 +1130,7 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                 
                 // Convert all source files to SMB in batch (single DesignTranslator call)
                 var converterOptions = new ConverterOptions(context, intermediateConversions);
+                ((FileConsumerOptions)converterOptions.ConsumerOptions).OutputFolder = intermediateFolder;
                 string infoString = null;
                 var success = RunDesignTranslator(context, converterOptions, Translator.FileInfoSettingOption.Summary, ref infoString);
 
@@ -1140,9 +1159,10 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                     
                     if (smbTargetSpec.Status == ConversionStatus.Succeeded)
                     {
-                        // The path from the scratch target is the translator output that is read
-                        // back, and the same index links it to the caller's target.
-                        successfulConversions.Add((smbTargetSpec.Path, conversions[i], (MultiGeometryTargetSpec)targets[i]));
+                        // The scratch target's file in the intermediate folder is the translator
+                        // output that is read back, and the same index links it to the caller's
+                        // target.
+                        successfulConversions.Add((Path.Combine(intermediateFolder, Path.GetFileName(smbTargetSpec.Path)), conversions[i], (MultiGeometryTargetSpec)targets[i]));
                     }
                 }
                 
@@ -1181,12 +1201,13 @@ namespace Autodesk.GeometryUtilities.ConversionAPI.Internal
                 // Cleanup: Delete temporary intermediate SMB files
                 foreach (var conversion in intermediateConversions)
                 {
-                    var filePath = Path.Combine(context.OutputDirectory, conversion.OutputFile);
+                    var filePath = Path.Combine(intermediateFolder, conversion.OutputFile);
                     if (File.Exists(filePath))
                     {
                         File.Delete(filePath);
                     }
                 }
+                Directory.Delete(intermediateFolder, true);
             }
             
             return targets;
